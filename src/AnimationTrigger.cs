@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class AnimationTrigger : MonoBehaviour {
+	public GameObject objectToTrigger;
+	public string animationToTrigger;
+	public bool isParentObject;
+	
+	void PlayAnimation(GameObject obj) {
+		if (obj.active) {
+			Animation anim = obj.GetComponent<Animation>();
+			// Both a missing Animation component and an empty clip name are skipped silently.
+			if (anim && animationToTrigger != string.Empty) {
+				anim.CrossFade(animationToTrigger);
+			}
+		}
+	}
+	
+	void OnTriggerEnter(Collider other) {
+		if (objectToTrigger != null) {
+			if (isParentObject) {
+				// In parent mode this trigger's own children are animated; objectToTrigger only
+				// has to be non-null.
+				foreach (Transform t in transform) {
+					PlayAnimation(t.gameObject);
+				}
+			} else {
+				PlayAnimation(objectToTrigger);
+			}
+		} else {
+			Debug.LogWarning("Animation trigger does not have an object to trigger");
+		}
+	}
+}

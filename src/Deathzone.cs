@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class Deathzone : MonoBehaviour {
+
+    void OnTriggerEnter(Collider collider)
+    {
+        // Matches any collider whose name contains "Player" and assumes it carries an EventProxy.
+        if (collider.gameObject.name.Contains("Player"))
+        {
+            EventProxy m_playerEventProxy = collider.gameObject.GetComponent<EventProxy>();
+            m_playerEventProxy.TriggerOnPlayerDeath();
+        }
+    }
+
+}

@@ -1,0 +1,12 @@
+/*
+ * Segment whose Remove does nothing, so it never unspawns.
+ */
+using UnityEngine;
+
+public class EndlessRunnerSegmentLandingPlatform : EndlessRunnerSegment {
+	
+	public override void Remove () {
+		
+	}
+	
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class PlayerCollision : MonoBehaviour
+{
+	private void Start()
+	{
+	}
+	
+	private void Update()
+	{
+	
+	}
+}
