@@ -45,7 +45,7 @@ public class MATSampleScript : MonoBehaviour
 	public static extern void startAppToAppTracking(string targetAppId, string advertiserId, string offerId, string publisherId, bool shouldRedirect);
 	
 	[DllImport ("mobileapptracker")]
-	public static extern void trackAction(string action, bool isId, double revenue, string currencyCode);
+	public static extern void trackAction(string action, bool isId = false, double revenue = 0, string currencyCode = null);
 	
 	[DllImport ("mobileapptracker")]
 	public static extern void trackActionWithEventItem(string action, bool isId, MATEventItem[] items, int eventItemCount, string refId, double revenue, string currency, int transactionState);

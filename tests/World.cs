@@ -1,0 +1,61 @@
+// Test helpers: a fresh program on the example's scenes, with a save folder of its own.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class World
+{
+	public static string DataPath;
+
+	/// <summary>Starts the program afresh at the main menu; the save folder is new unless one is given.</summary>
+	public static void Start(string dataPath = null)
+	{
+		Host.Reset();
+		DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "runner-tests-" + Guid.NewGuid().ToString("N"));
+		Application.persistentDataPath = DataPath;
+		Scenes.Register();
+		Host.Start();
+	}
+
+	/// <summary>Starts afresh and loads a scene as the game would after the menu.</summary>
+	public static void StartIn(string scene)
+	{
+		Start();
+		Application.LoadLevel(scene);
+		Host.Step();
+		Host.Step();
+	}
+
+	public static void Seconds(float seconds) { Host.Run(seconds); }
+
+	public static void Tap() { Program.Touch(new Vector2(Screen.width * 0.75f, Screen.height / 2f), new Vector2(0, 0)); }
+
+	public static void Swipe(float dx, float dy) { Program.Touch(new Vector2(Screen.width / 2f, Screen.height / 2f), new Vector2(dx, dy)); }
+
+	public static void Press(string objectName, string method)
+	{
+		GameObject.Find(objectName).SendMessage(method);
+		Host.Step();
+	}
+
+	public static GameObject Object(string name) { return GameObject.Find(name); }
+	public static T Get<T>(string name) { return GameObject.Find(name).GetComponent<T>(); }
+
+	public static GameObject Player { get { return GameObject.Find("PlayerCharacter"); } }
+	public static PlayerState State { get { return Player.GetComponent<PlayerState>(); } }
+
+	public static string[] Texts { get { return Program.VisibleTexts(); } }
+	public static bool Shows(string text) { return Texts.Any(t => t.Contains(text)); }
+
+	/// <summary>Steps frames until the condition holds; fails after the given seconds.</summary>
+	public static void Until(Func<bool> condition, float seconds, string what)
+	{
+		int frames = (int)(seconds / Host.FrameTime);
+		for (int i = 0; i < frames && !condition(); i++) Host.Step();
+		Assert.True(condition(), "timed out waiting for " + what);
+	}
+}
