@@ -190,8 +190,7 @@ public class LevelManager : MonoBehaviour
 		LevelManager.m_currentSceneName = string.Empty;
 
 		LevelManager.m_startSceneNumber = 2;
-		// This name has a space, unlike the "Level1" set at startup and built in LoadNextLevel.
-		LevelManager.m_startSceneName = "Level 1";
+		LevelManager.m_startSceneName = "Level1";
 		
         Application.LoadLevel( 0 );
 	}	

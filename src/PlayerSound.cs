@@ -66,7 +66,7 @@ public class PlayerSound : MonoBehaviour
 		// make a sound upon landing
 		ep.OnLand += delegate () 
 		{
-			if (!playerState.m_isLanded)
+			if (playerState.m_onPlatform == PlayerState.Platforms.Platform)
 			{
 				if (landOnPlatformClips.Length > 0)
 				{

@@ -300,10 +300,8 @@ public class SerialisationManager : MonoBehaviour
 		if( Application.loadedLevel != m_currentLevel &&
 			Application.loadedLevel != 0)
 		{	
-			// Souls are counted before m_currentLevel changes, so a first-time total is stored
-			// under the previous level's key.
-			this.GetLevelsSouls();
 			m_currentLevel = Application.loadedLevel;
+			this.GetLevelsSouls();
 			
 			if( PlayerPrefs.HasKey( m_numberCollectedKey + m_currentLevel.ToString() ) )
 			{

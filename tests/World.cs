@@ -32,6 +32,31 @@ public static class World
 
 	public static void Seconds(float seconds) { Host.Run(seconds); }
 
+	/// <summary>Starts afresh and goes through the intro to the main menu.</summary>
+	public static void StartAtMenu(string dataPath = null)
+	{
+		Start(dataPath);
+		Until(() => Shows("Tap to start"), 15f, "tap to start");
+		Press("Menu", "TapToStart");
+	}
+
+	/// <summary>What the program prints while the action runs.</summary>
+	public static string Output(Action action)
+	{
+		TextWriter original = Console.Out;
+		StringWriter captured = new StringWriter();
+		Console.SetOut(captured);
+		try { action(); }
+		finally { Console.SetOut(original); }
+		return captured.ToString();
+	}
+
+	public static string Panel(string manager)
+	{
+		UIPanel panel = Get<UIPanelManager>(manager).CurrentPanel;
+		return panel ? panel.name : null;
+	}
+
 	public static void Tap() { Program.Touch(new Vector2(Screen.width * 0.75f, Screen.height / 2f), new Vector2(0, 0)); }
 
 	public static void Swipe(float dx, float dy) { Program.Touch(new Vector2(Screen.width / 2f, Screen.height / 2f), new Vector2(dx, dy)); }
