@@ -241,7 +241,7 @@ public static class Scenes
 		PlayerPhysics physics = player.AddComponent<PlayerPhysics>();
 		physics.m_gravity = 9f;
 		physics.m_terminalFallingVelocity = -12f;
-		physics.m_jumpVelocityForwardPercentage = 0.3f;
+		physics.m_jumpVelocityForwardPercentage = 0.5f;
 		physics.m_jumpVelocityUpPercentage = 0.7f;
 		physics.m_baseJumpAmount = 4f;
 		physics.m_jumpModifier = 0.5f;
@@ -306,8 +306,8 @@ public static class Scenes
 		GameObject levelObject = Make("Level");
 		GameObject platforms = Make("Platforms", levelObject.transform);
 		GameObject ground = Make("Ground", platforms.transform);
-		Ground("Start", ground.transform, -5, 19);
-		Ground("Middle", ground.transform, 23, 45);
+		Ground("Start", ground.transform, -5, 18.5f);
+		Ground("Middle", ground.transform, 21, 45);
 		Ground("End", ground.transform, 49, 80);
 		GameObject phase = Make("PhasePlatforms", platforms.transform);
 		foreach (string name in new[] { "PhasePlatformPositive", "PhasePlatformNegative" })

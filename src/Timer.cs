@@ -72,5 +72,6 @@ public class Timer : MonoBehaviour
 	{
 		// Resumes from the saved time so an unfinished run keeps accumulating time.
 		m_currentTime = m_serialiser.GetLevelsCurrentTime( Application.loadedLevel );
+		m_doTime = true;
 	}
 }
