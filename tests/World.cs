@@ -73,6 +73,26 @@ public static class World
 	public static GameObject Player { get { return GameObject.Find("PlayerCharacter"); } }
 	public static PlayerState State { get { return Player.GetComponent<PlayerState>(); } }
 
+	/// <summary>Runs the game for the given time, jumping whenever the runner is about to run off its ground.</summary>
+	public static void RunJumpingGaps(float seconds, Func<bool> until = null)
+	{
+		for (int i = 0; i < (int)(seconds / Host.FrameTime) && (until == null || !until()); i++)
+		{
+			if (State.m_isStarted && State.m_isLanded && !GroundAt(Player.transform.position + Player.transform.forward * 1.2f + Vector3.down * 1.5f)) Swipe(0, 200);
+			else Host.Step();
+		}
+	}
+
+	static bool GroundAt(Vector3 point)
+	{
+		return UnityEngine.Object.FindSceneObjectsOfType(typeof(BoxCollider)).Cast<BoxCollider>().Any(b =>
+		{
+			Vector3 local = Quaternion.Inverse(b.transform.rotation) * (point - b.transform.position);
+			Vector3 half = Vector3.Scale(b.size, b.transform.lossyScale) * 0.5f;
+			return !b.isTrigger && b.gameObject.layer == Scenes.PlatformLayer && Math.Abs(local.x) <= half.x && Math.Abs(local.y) <= half.y + 0.6f && Math.Abs(local.z) <= half.z;
+		});
+	}
+
 	public static string[] Texts { get { return Program.VisibleTexts(); } }
 	public static bool Shows(string text) { return Texts.Any(t => t.Contains(text)); }
 
