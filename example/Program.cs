@@ -94,11 +94,11 @@ public static class Program
 		if (player) Console.WriteLine("player: at " + player.transform.position + ", speed " + player.GetComponent<PlayerPhysics>().m_currentSpeed.ToString("0.0"));
 	}
 
-	/// <summary>Texts that are not hidden, not faded out, drawn, not shrunk to nothing and not on a panel that is away.</summary>
+	/// <summary>Texts that are not hidden, not faded out, drawn, not shrunk to nothing or parked far off screen, and not on a panel that is away.</summary>
 	public static string[] VisibleTexts()
 	{
 		return UnityEngine.Object.FindSceneObjectsOfType(typeof(SpriteText)).Cast<SpriteText>()
-			.Where(t => !t.IsHidden() && t.color.a > 0.01f && t.renderer.enabled && t.Text.Length > 0 && OnShownPanel(t.transform))
+			.Where(t => !t.IsHidden() && t.color.a > 0.01f && t.renderer.enabled && t.Text.Length > 0 && t.transform.position.magnitude < 500f && OnShownPanel(t.transform))
 			.Select(t => t.Text).Concat(UnityEngine.Object.FindSceneObjectsOfType(typeof(UIListItem)).Cast<UIListItem>()
 			.Where(i => OnShownPanel(i.transform)).Select(i => i.Text)).ToArray();
 	}
