@@ -101,8 +101,8 @@ public class HudTests
 		for (int i = 0; i < 45; i++)
 		{
 			Host.Step();
-			lowest = Mathf.Min(lowest, pulse.GetAlpha());
-			highest = Mathf.Max(highest, pulse.GetAlpha());
+			lowest = System.Math.Min(lowest, pulse.GetAlpha());
+			highest = System.Math.Max(highest, pulse.GetAlpha());
 		}
 		Assert.Equal(0.2f, lowest, 2);
 		Assert.Equal(1f, highest, 2);

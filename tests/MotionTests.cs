@@ -77,7 +77,7 @@ public class MotionTests
 		World.Until(() => raven.GetComponent<Animation>().IsPlaying("glide"), 5f, "the raven at its first node");
 		World.Seconds(1.5f);
 		Assert.True(Vector3.Distance(raven.transform.position, second.transform.position) < 12f);
-		Assert.True(Vector3.Dot(raven.rigidbody.velocity.normalized, Vector3.right) > 0.7f);
+		Assert.True(raven.rigidbody.velocity.normalized.x > 0.7f);
 		s_player.GetComponent<EventProxy>().TriggerPause();
 		Vector3 paused = raven.transform.position;
 		World.Seconds(0.5f);
@@ -135,7 +135,7 @@ public class MotionTests
 		Assert.True(stone.transform.position.y < 4f);
 		World.Seconds(2f);
 		Assert.Equal(new Vector3(10, 0, 10), cart.transform.position);
-		Assert.True(Vector3.Dot(cart.transform.forward, Vector3.right) > 0.9f);
+		Assert.True(cart.transform.forward.x > 0.9f);
 
 		lamp.GetComponent<ObjectShake>().Shake();
 		Host.Step();

@@ -20,6 +20,19 @@ public class SerialisationTests
 		Assert.Equal(2, Save.GetCurrentLevelProgress());
 		Assert.Equal(-1f, Save.GetLevelsBestTime());
 
+		// After a restart, the next run that collects every soul keeps its time as the level's
+		// current and best time.
+		World.Start(World.DataPath);
+		Application.LoadLevel("Level1");
+		World.Seconds(0.1f);
+		Proxy.TriggerOnLevelStart();
+		World.Seconds(1f);
+		Proxy.TriggerCollectedSoul(6);
+		Proxy.TriggerCollectedSoul(30);
+		Proxy.TriggerOnLevelComplete();
+		Assert.True(Save.GetLevelsBestTime() > 1f);
+		Assert.Equal(Save.GetLevelsBestTime(), Save.GetLevelsCurrentTime());
+
 		Application.LoadLevel("Level10");
 		World.Seconds(0.1f);
 		Proxy.TriggerOnLevelStart();

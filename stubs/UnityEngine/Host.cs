@@ -206,11 +206,8 @@ namespace UnityEngine
 			}
 		}
 
-		public static readonly List<Exception> Exceptions = new List<Exception>();
-
 		internal static void LogException(Exception e)
 		{
-			Exceptions.Add(e);
 			string where = e.StackTrace == null ? "" : e.StackTrace.Split('\n')[0].Trim();
 			Debug.LogError(e.GetType().Name + ": " + e.Message + " " + where);
 		}

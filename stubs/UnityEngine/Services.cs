@@ -201,7 +201,6 @@ namespace UnityEngine
 
 		public AnimationState this[string clipName] { get { return m_states.FirstOrDefault(s => s.name == clipName); } }
 
-		public bool isPlaying { get { return m_states.Any(s => s.enabled); } }
 		public bool IsPlaying(string clipName) { AnimationState s = this[clipName]; return s && s.enabled; }
 
 		public bool Play() { return m_states.Count > 0 && Play(m_states[0].name); }
@@ -265,7 +264,6 @@ namespace UnityEngine
 		}
 
 		public void SetPixel(int x, int y, Color color) { m_pixels[y * m_width + x] = color; }
-		public Color GetPixel(int x, int y) { return m_pixels[y * m_width + x]; }
 		public void Apply() { }
 	}
 
