@@ -14,7 +14,6 @@ public static class Scenes
 	{
 		Host.AddLayer("ezgui", 8);
 		Host.AddLayer("AudioTrigger", 9);
-		Host.AddLayer("Player", PlayerLayer);
 		Host.AddScene("MainMenu", BuildMainMenu);
 		for (int i = 1; i <= 10; i++)
 		{

@@ -130,7 +130,7 @@ public class MotionTests
 
 		World.Seconds(0.5f);
 		Assert.Equal(2.5f, buoy.transform.position.y, 1);
-		Assert.InRange(fan.transform.eulerAngles.y, 45f, 49f);
+		Assert.InRange(fan.transform.localEulerAngles.y, 45f, 49f);
 		Assert.Equal(track.GetPositionOnSpline(cart.GetComponent<SplineAnimator>().passedTime), cart.transform.position);
 		Assert.True(stone.transform.position.y < 4f);
 		World.Seconds(2f);

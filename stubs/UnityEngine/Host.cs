@@ -24,7 +24,7 @@ namespace UnityEngine
 
 		/// <summary>Length of one frame in seconds (before Time.timeScale).</summary>
 		public static float FrameTime = 1f / 30f;
-		public static int FrameCount { get; private set; }
+		internal static int FrameCount { get; private set; }
 
 		/// <summary>Starts a fresh program: no objects, scenes, prefabs, input or time; PlayerPrefs are forgotten in memory.</summary>
 		public static void Reset(int randomSeed = 1)
@@ -57,7 +57,7 @@ namespace UnityEngine
 		internal static int SceneCount { get { return s_scenes.Count; } }
 
 		/// <summary>A prefab object that Instantiate copies by running the builder.</summary>
-		public static GameObject Prefab(string name, Func<GameObject> build)
+		internal static GameObject Prefab(string name, Func<GameObject> build)
 		{
 			BuildingPrefab = true;
 			try { return new GameObject(name) { m_builder = () => Build(build) }; }

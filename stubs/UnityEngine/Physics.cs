@@ -69,7 +69,6 @@ namespace UnityEngine
 
 	public class ControllerColliderHit
 	{
-		public CharacterController controller { get; internal set; }
 		public Collider collider { get; internal set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Vector3 normal { get; internal set; }
@@ -78,7 +77,6 @@ namespace UnityEngine
 
 	public class Collision
 	{
-		public GameObject gameObject { get; internal set; }
 	}
 
 	public class CharacterController : CapsuleCollider
@@ -116,7 +114,7 @@ namespace UnityEngine
 				Vector3 normal = Vector3.zero;
 				normal[axis] = delta > 0 ? -1 : 1;
 				if (axis == 1 && delta < 0) grounded = true;
-				hits.Add(new ControllerColliderHit { controller = this, collider = blocker, normal = normal, moveDirection = motion.normalized });
+				hits.Add(new ControllerColliderHit { collider = blocker, normal = normal, moveDirection = motion.normalized });
 			}
 			isGrounded = grounded;
 			foreach (ControllerColliderHit hit in hits)
