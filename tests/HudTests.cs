@@ -135,4 +135,36 @@ public class HudTests
 			Assert.Equal(run.text, World.Get<HUD>("HUDPlaceHolder").m_collectedText.Text);
 		}
 	}
+
+	[Fact]
+	public void ConnectorBarsFollowTheLogoEventsAndTheFrameRateIsShown()
+	{
+		World.Start();
+		PackedSprite bar = null;
+		SpriteText fps = null;
+		Host.Build(() =>
+		{
+			PackedSprite frame = Scenes.Add<PackedSprite>("Frame");
+			frame.width = 4f;
+			frame.height = 2f;
+			bar = Scenes.Add<PackedSprite>("Bar");
+			bar.gameObject.AddComponent<GUIConnectorBar>().m_frameSprite = frame;
+			fps = Scenes.Add<SpriteText>("FPS");
+			fps.gameObject.AddComponent<FPSDisplay>();
+		});
+		Host.Step();
+		EventProxy logo = World.Get<EventProxy>("Logo");
+		logo.TriggerLeftSideTarget();
+		Assert.Equal(new Vector3(2, -1, 2), bar.transform.localPosition);
+		logo.TriggerRightSideTarget();
+		Assert.Equal(new Vector3(-2, -1, 2), bar.transform.localPosition);
+		logo.TriggerExitScreen();
+		Assert.True(bar.IsHidden());
+		logo.TriggerEnterScreen();
+		Assert.False(bar.IsHidden());
+
+		World.Seconds(0.6f);
+		Assert.Equal("30.00 FPS", fps.Text);
+		Assert.NotEqual(Color.red, fps.color);
+	}
 }

@@ -220,3 +220,55 @@ public class LevelTests
 		Assert.False(World.Get<AudioListener>("Main Camera").enabled);
 	}
 }
+
+public class TutorialZoneTests
+{
+	static GameObject Zone(string name, float z, bool pauses, bool phase)
+	{
+		return Host.Build(() =>
+		{
+			GameObject zone = Scenes.Make(name, null, new Vector3(0, 1, z));
+			Scenes.Box(zone, new Vector3(4, 4, 0.5f), true);
+			TutorialPausabilityOnOff settings = zone.AddComponent<TutorialPausabilityOnOff>();
+			settings.m_doesPause = pauses;
+			settings.m_phase = phase;
+			return zone;
+		});
+	}
+
+	[Fact]
+	public void SlideAndPhaseZonesPauseOnlyWhenTheySayAndResumeOnTheirAction()
+	{
+		World.StartIn("Level1");
+		World.Tap();
+		bool phase = World.State.m_onPositivePhase;
+		Zone("PhaseTutorialOther", 2f, true, !phase);
+		Zone("SlideTutorialQuiet", 3f, false, true);
+		Zone("SlideTutorial", 6f, true, true);
+		Zone("PhaseTutorial", 9f, true, phase);
+
+		World.Until(() => World.State.m_isSlideTutorial, 5f, "the quiet slide zone");
+		Assert.False(World.State.m_isPhaseTutorial);
+		float z = World.Player.transform.position.z;
+		World.Seconds(0.3f);
+		Assert.True(World.Player.transform.position.z > z);
+		World.Until(() => World.Player.transform.position.z > 5.1f, 3f, "the slide zone");
+		World.Seconds(0.5f);
+		z = World.Player.transform.position.z;
+		World.Seconds(0.3f);
+		Assert.Equal(z, World.Player.transform.position.z);
+		World.Swipe(0, -200);
+		Assert.True(World.State.m_isSliding);
+		Assert.False(World.State.m_isSlideTutorial);
+
+		World.Until(() => World.State.m_isPhaseTutorial, 3f, "the phase zone");
+		z = World.Player.transform.position.z;
+		World.Seconds(0.3f);
+		Assert.Equal(z, World.Player.transform.position.z);
+		World.Tap();
+		Assert.False(World.State.m_isPhaseTutorial);
+		Assert.NotEqual(phase, World.State.m_onPositivePhase);
+		World.Seconds(0.3f);
+		Assert.True(World.Player.transform.position.z > z);
+	}
+}
