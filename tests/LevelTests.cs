@@ -24,9 +24,10 @@ public class LevelTests
 		World.Seconds(1f);
 		Assert.Equal(0f, World.Player.transform.position.z);
 
-		World.Tap();
+		string landing = World.Output(() => World.Tap());
 		Assert.True(World.State.m_isStarted);
-		World.Seconds(1f);
+		landing += World.Output(() => World.Seconds(1f));
+		Assert.Contains("Sound: land on PlayerCharacter", landing);
 		Assert.True(World.Shows("First Light"));
 		Assert.Equal(1f, World.Get<Transform>("PauseButton").localScale.y);
 		Assert.True(World.Get<Timer>("SerialisationManager").GetTime() > 0.5f);
