@@ -26,8 +26,8 @@ namespace UnityEngine
 		public static float FrameTime = 1f / 30f;
 		internal static int FrameCount { get; private set; }
 
-		/// <summary>Starts a fresh program: no objects, scenes, prefabs, input or time; PlayerPrefs are forgotten in memory.</summary>
-		public static void Reset(int randomSeed = 1)
+		/// <summary>Starts a fresh program: no objects, scenes, prefabs, input or time; PlayerPrefs are forgotten in memory; random numbers start from the same seed.</summary>
+		public static void Reset()
 		{
 			foreach (GameObject g in s_objects.ToList()) { g.m_destroyed = true; foreach (Component c in g.m_components) c.m_destroyed = true; }
 			s_objects.Clear();
@@ -47,7 +47,7 @@ namespace UnityEngine
 			Application.loadedLevelName = string.Empty;
 			PlayerPrefs.Clear();
 			PreviewLabs.PlayerPrefs.Forget();
-			Random.Seed(randomSeed);
+			Random.Seed(1);
 			Physics.Reset();
 		}
 
@@ -185,24 +185,20 @@ namespace UnityEngine
 			if (arg != null) method = FindMethod(target.GetType(), name, 1, arg);
 			if (method == null) method = FindMethod(target.GetType(), name, 0, null);
 			if (method == null) return null;
-			Invoke(target, method, method.GetParameters().Length == 0 ? new object[0] : new[] { arg });
-			return s_lastResult;
+			return Invoke(target, method, method.GetParameters().Length == 0 ? new object[0] : new[] { arg });
 		}
 
-		static object s_lastResult;
-
-		internal static bool Invoke(object target, MethodInfo method, object[] args)
+		/// <summary>Returns what the method returns, or null when it throws.</summary>
+		static object Invoke(object target, MethodInfo method, object[] args)
 		{
-			s_lastResult = null;
 			try
 			{
-				s_lastResult = method.Invoke(target, args);
-				return true;
+				return method.Invoke(target, args);
 			}
 			catch (TargetInvocationException e)
 			{
 				LogException(e.InnerException);
-				return false;
+				return null;
 			}
 		}
 
