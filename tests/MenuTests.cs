@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -51,7 +52,9 @@ public class MenuTests
 		World.Press("Menu", "BringInOptions");
 		Assert.Equal("OptionsPanel", World.Panel("MenuPanels"));
 		Assert.Contains("Leaderboards: show", World.Output(() => World.Press("Menu", "BringInLeaderboard")));
-		foreach (string store in new[] { "GetZombieJuice", "GetPhoton", "GetHotTail" })
+		string[] stores = typeof(Menu).GetMethods().Where(m => m.DeclaringType == typeof(Menu) && m.Name.StartsWith("Get")).Select(m => m.Name).ToArray();
+		Assert.Equal(3, stores.Length);
+		foreach (string store in stores)
 		{
 			Assert.Contains("Open URL: https://play.google.com/store/apps/details?id=", World.Output(() => World.Press("Menu", store)));
 		}
