@@ -159,6 +159,7 @@ public class MotionTests
 			trigger.objectToTrigger = door;
 			trigger.animationToTrigger = "open";
 			hidden = Scenes.Make("Bridge");
+			Scenes.Make("Plank", hidden.transform);
 			hidden.active = false;
 			GameObject activate = Scenes.Make("BridgeTrigger", null, new Vector3(0, 0, 6));
 			Scenes.Box(activate, new Vector3(4, 4, 1), true);
@@ -176,6 +177,9 @@ public class MotionTests
 		runner.Move(new Vector3(0, 0, 3));
 		Host.Step();
 		Assert.True(hidden.active);
+		hidden.active = false;
+		hidden.active = true;
+		Assert.True(GameObject.Find("Plank"), "the bridge's own child comes back with it");
 		runner.Move(new Vector3(0, 0, 3));
 		Host.Step();
 		Assert.True(s_player.GetComponent<Animation>().IsPlaying("wave"));

@@ -95,28 +95,18 @@ namespace UnityEngine
 
 		public void SetActiveRecursively(bool state) { SetActive(state, true); }
 
+		/// <summary>Sets this object's flag, or every flag below it too; objects whose place in the hierarchy turns active or inactive get the calls.</summary>
 		void SetActive(bool state, bool recursive)
 		{
-			List<GameObject> affected = new List<GameObject>();
-			Collect(this, recursive, affected);
-			List<GameObject> wasActive = affected.Where(g => g.activeInHierarchy).ToList();
-			foreach (GameObject g in affected) g.m_activeSelf = state;
-			foreach (GameObject g in affected)
+			List<GameObject> hierarchy = new List<GameObject>();
+			CollectHierarchy(this, hierarchy);
+			List<GameObject> wasActive = hierarchy.Where(g => g.activeInHierarchy).ToList();
+			foreach (GameObject g in recursive ? hierarchy : new List<GameObject> { this }) g.m_activeSelf = state;
+			foreach (GameObject g in hierarchy)
 			{
 				bool now = g.activeInHierarchy;
 				if (now && !wasActive.Contains(g)) Host.Activated(g);
 				else if (!now && wasActive.Contains(g)) Host.Deactivated(g);
-			}
-		}
-
-		static void Collect(GameObject g, bool recursive, List<GameObject> into)
-		{
-			into.Add(g);
-			if (!recursive && !g.m_activeSelf) return;
-			foreach (Transform child in g.transform.m_children.ToList())
-			{
-				if (recursive) Collect(child.gameObject, true, into);
-				else CollectHierarchy(child.gameObject, into);
 			}
 		}
 
