@@ -82,18 +82,18 @@ public static class Scenes
 		GameObject camera = Make("Main Camera", null, new Vector3(0, 3, -8));
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
-		camera.AddComponent<AudioListener>();
 	}
 	#endregion
 
 	#region Kept across loads
-	/// <summary>The UI camera with the fade and the HUD and its panels; made once and kept.</summary>
+	/// <summary>The UI camera with the one AudioListener, the fade and the HUD and its panels; made once and kept.</summary>
 	public static GameObject KeptUICamera()
 	{
 		GameObject existing = GameObject.Find("UICamera");
 		if (existing) return existing;
 		GameObject uiCamera = Make("UICamera", null, new Vector3(0, 0, -100));
 		uiCamera.AddComponent<Camera>();
+		uiCamera.AddComponent<AudioListener>();
 		uiCamera.AddComponent<CameraFade>();
 		uiCamera.AddComponent<DontDestroyOnLoad>();
 

@@ -189,6 +189,14 @@ public class LevelTests
 		Teleport(68.5f);
 		World.Seconds(1f);
 		World.Press("HUDPlaceHolder", "ToggleAudioPressed");
+		Application.LoadLevel("EndlessRun");
+		Host.Step();
+		World.Tap();
+		World.Seconds(2f);
+		World.Player.transform.position += new Vector3(0, -13, 0);
+		World.Seconds(0.5f);
+		Assert.True(World.Shows("New best run!"));
+		string bestRun = World.Get<SpriteText>("BestRun").Text;
 
 		World.StartAtMenu(World.DataPath);
 		SerialisationManager save = World.Get<SerialisationManager>("SerialisationManager");
@@ -201,24 +209,32 @@ public class LevelTests
 		World.Swipe(-200, 0);
 		World.Seconds(0.5f);
 		Assert.False(World.Shows("Locked"));
+		Application.LoadLevel("EndlessRun");
+		Host.Step();
+		Host.Step();
+		Assert.Equal(bestRun, World.Get<SpriteText>("BestRun").Text);
 	}
 
 	[Fact]
 	public void AudioTurnsOffAndOnFromTheMenuAndTheHud()
 	{
 		World.StartAtMenu();
-		AudioListener listener = World.Get<AudioListener>("Main Camera");
 		World.Press("Menu", "ToggleAudioPressed");
-		Assert.False(listener.enabled);
 		Assert.False(World.Get<SerialisationManager>("SerialisationManager").IsAudioEnabled());
+		Assert.DoesNotContain("Sound:", World.Output(() =>
+		{
+			Application.LoadLevel("Level1");
+			World.Seconds(0.2f);
+			World.Tap();
+			World.Seconds(1f);
+		}));
 
-		Application.LoadLevel("Level1");
-		World.Seconds(0.2f);
 		World.Press("HUDPlaceHolder", "ToggleAudioPressed");
-		Assert.True(World.Get<AudioListener>("Main Camera").enabled);
 		Assert.True(World.Get<SerialisationManager>("SerialisationManager").IsAudioEnabled());
+		Assert.Contains("Sound: phase", World.Output(World.Tap));
 		World.Press("HUDPlaceHolder", "ToggleAudioPressed");
-		Assert.False(World.Get<AudioListener>("Main Camera").enabled);
+		Assert.DoesNotContain("Sound:", World.Output(World.Tap));
+		Assert.DoesNotContain("Sound:", World.Output(() => World.StartAtMenu(World.DataPath)));
 	}
 }
 

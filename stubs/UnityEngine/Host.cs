@@ -45,7 +45,7 @@ namespace UnityEngine
 			Screen.height = 640;
 			Application.loadedLevel = -1;
 			Application.loadedLevelName = string.Empty;
-			PlayerPrefs.Clear();
+			PlayerPrefs.Forget();
 			PreviewLabs.PlayerPrefs.Forget();
 			Random.Seed(1);
 			Physics.Reset();

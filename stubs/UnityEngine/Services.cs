@@ -1,8 +1,10 @@
-// Stand-in for the game engine (UnityEngine): time, input, screen, application, logging, prefs,
+// Stand-in for the game engine (UnityEngine): time, input, screen, application, logging, prefs (kept in a file),
 // cameras, audio, animation, rendering values and GUI. They keep their state and draw or play nothing;
-// a played sound prints one line.
+// a played sound prints one line while an enabled AudioListener is loaded.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 
 namespace UnityEngine
@@ -94,14 +96,43 @@ namespace UnityEngine
 		public UnityException(string message) : base(message) { }
 	}
 
+	/// <summary>Kept as the engine keeps them between runs: read on first use from a file under persistentDataPath, written when a value is set.</summary>
 	public static class PlayerPrefs
 	{
-		static readonly Dictionary<string, float> s_floats = new Dictionary<string, float>();
+		static Dictionary<string, float> s_floats;
 
-		internal static void Clear() { s_floats.Clear(); }
-		public static bool HasKey(string key) { return s_floats.ContainsKey(key); }
-		public static float GetFloat(string key) { float v; return s_floats.TryGetValue(key, out v) ? v : 0f; }
-		public static void SetFloat(string key, float value) { s_floats[key] = value; }
+		static string FilePath { get { return Path.Combine(Application.persistentDataPath ?? ".", "EnginePlayerPrefs.txt"); } }
+
+		/// <summary>Drops the values in memory, as when the program ends; the file stays.</summary>
+		internal static void Forget() { s_floats = null; }
+
+		static Dictionary<string, float> Floats
+		{
+			get
+			{
+				if (s_floats != null) return s_floats;
+				s_floats = new Dictionary<string, float>();
+				if (File.Exists(FilePath))
+				{
+					foreach (string line in File.ReadAllLines(FilePath))
+					{
+						int tab = line.IndexOf('\t');
+						if (tab > 0) s_floats[line.Substring(0, tab)] = float.Parse(line.Substring(tab + 1), CultureInfo.InvariantCulture);
+					}
+				}
+				return s_floats;
+			}
+		}
+
+		public static bool HasKey(string key) { return Floats.ContainsKey(key); }
+		public static float GetFloat(string key) { float v; return Floats.TryGetValue(key, out v) ? v : 0f; }
+
+		public static void SetFloat(string key, float value)
+		{
+			Floats[key] = value;
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FilePath)));
+			File.WriteAllLines(FilePath, Floats.Select(pair => pair.Key + "\t" + pair.Value.ToString("R", CultureInfo.InvariantCulture)));
+		}
 	}
 
 	public static class Resources
@@ -166,15 +197,18 @@ namespace UnityEngine
 		public void Play()
 		{
 			isPlaying = true;
-			Console.WriteLine("Sound: " + (clip ? clip.name : name) + " plays on " + name);
+			if (Heard) Console.WriteLine("Sound: " + (clip ? clip.name : name) + " plays on " + name);
 		}
 
 		public void Stop() { isPlaying = false; }
 
 		public void PlayOneShot(AudioClip oneShot)
 		{
-			Console.WriteLine("Sound: " + (oneShot ? oneShot.name : "none") + " on " + name);
+			if (Heard) Console.WriteLine("Sound: " + (oneShot ? oneShot.name : "none") + " on " + name);
 		}
+
+		/// <summary>A sound is heard only while an enabled AudioListener is among the loaded objects.</summary>
+		static bool Heard { get { return FindSceneObjectsOfType(typeof(AudioListener)).Cast<AudioListener>().Any(l => l.enabled); } }
 	}
 
 	public class AnimationState
