@@ -308,6 +308,7 @@ public class FollowPath : MonoBehaviour {
 	void PausedCallback() {
 		
 		// Coroutines keep running but skip work while isPaused is set.
+		isPaused = true;
 		savedSpeed = currentSpeed;
 		currentSpeed = 0;
 		rigidbody.velocity = Vector3.zero;
@@ -316,6 +317,7 @@ public class FollowPath : MonoBehaviour {
 	}
 	
 	void ResumeCallback() {
+		isPaused = false;
 		currentSpeed = savedSpeed;
 		rigidbody.velocity = transform.forward * currentSpeed;
 		animation.enabled = true;

@@ -136,7 +136,7 @@ public class MenuItemFadeIn : MonoBehaviour {
 	 
 	protected virtual IEnumerator DoFadeOut(float time)
 	{
-		m_colour = m_sprite.color;
+		m_colour = (m_sprite as SpriteBase) ? m_sprite.color : m_text.color;
 		// The step is negative when fading down, so adding it lowers alpha: going from 1 to 0 over
 		// 0.5 s is -2 per second.
 		float lerpInterval = (m_fadeOutTo - m_colour.a) / time;

@@ -50,12 +50,12 @@ public class MenuItemFadeInPulse : MenuItemFadeIn
     	m_sprite.SetColor(m_colour);
         m_colour = m_sprite.color;
         float lerpInterval = (m_fadeOutTo - m_colour.a) / time;
-        while (m_colour.a < m_fadeOutTo)
+        while (m_colour.a > m_fadeOutTo)
         {
-            m_colour.a -= Time.deltaTime * lerpInterval;
+            m_colour.a += Time.deltaTime * lerpInterval;
         
             // Checks to make sure we haven't gone past the target
-            if (m_colour.a > m_fadeOutTo)
+            if (m_colour.a < m_fadeOutTo)
                 m_colour.a = m_fadeOutTo;
         
             m_sprite.SetColor(m_colour);

@@ -86,6 +86,9 @@ public class HudTests
 		text.FadeIn();
 		World.Seconds(1.1f);
 		Assert.Equal(1f, text.GetAlpha());
+		text.FadeOut();
+		World.Seconds(1.1f);
+		Assert.Equal(0f, text.GetAlpha());
 	}
 
 	[Fact]
@@ -106,6 +109,9 @@ public class HudTests
 		}
 		Assert.Equal(0.2f, lowest, 2);
 		Assert.Equal(1f, highest, 2);
+		pulse.FadeOut();
+		World.Seconds(1.1f);
+		Assert.Equal(0f, pulse.GetAlpha());
 
 		MenuItemFlickerOnOff flicker = (MenuItemFlickerOnOff)Item("Flicker", typeof(MenuItemFlickerOnOff));
 		flicker.m_flickerTime = 0.1f;

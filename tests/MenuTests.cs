@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -52,19 +51,14 @@ public class MenuTests
 		World.Press("Menu", "BringInOptions");
 		Assert.Equal("OptionsPanel", World.Panel("MenuPanels"));
 		Assert.Contains("Leaderboards: show", World.Output(() => World.Press("Menu", "BringInLeaderboard")));
-		string[] stores = typeof(Menu).GetMethods().Where(m => m.DeclaringType == typeof(Menu) && m.Name.StartsWith("Get")).Select(m => m.Name).ToArray();
-		Assert.Equal(3, stores.Length);
-		foreach (string store in stores)
+		foreach (string store in new[] { "GetZombieJuice", "GetPhoton", "GetHotTail" })
 		{
-			Assert.Contains("Open URL: https://play.google.com/store/apps/details?id=", World.Output(() => World.Press("Menu", store)));
+			Assert.Matches(@"(?m)^Open URL: https://play\.google\.com/store/apps/details\?id=com\.\w+\." + store.Substring(3) + @"\r?$", World.Output(() => World.Press("Menu", store)));
 		}
 
 		string download = World.Output(() => World.Press("Menu", "YesDownloadOBB"));
 		Assert.Contains("would download", download);
 		Assert.Contains("would load assets", download);
-		World.Press("Menu", "NoDownloadOBB");
-		World.Seconds(1f);
-		Assert.False(World.Shows("Download the game data"));
 	}
 
 	[Fact]

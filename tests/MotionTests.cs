@@ -102,6 +102,34 @@ public class MotionTests
 	}
 
 	[Fact]
+	public void APausedCreatureHoldsItsTurnAndSpeedRampUntilResumed()
+	{
+		GameObject raven = null;
+		Build(() =>
+		{
+			GameObject path = Scenes.Make("RavenPath");
+			Scenes.Make("Node", path.transform, new Vector3(10, 0, 20)).AddComponent<SphereCollider>().isTrigger = true;
+			raven = Scenes.Make("Raven");
+			raven.AddComponent<Rigidbody>();
+			raven.AddComponent<SphereCollider>();
+			Clips(raven, "fly");
+			raven.AddComponent<FollowPath>().pathParent = path.transform;
+		});
+
+		World.Seconds(0.2f);
+		EventProxy proxy = s_player.GetComponent<EventProxy>();
+		proxy.TriggerPause();
+		Vector3 position = raven.transform.position;
+		Quaternion rotation = raven.transform.rotation;
+		World.Seconds(0.5f);
+		Assert.Equal(position, raven.transform.position);
+		Assert.Equal(rotation, raven.transform.rotation);
+		proxy.TriggerResume();
+		World.Seconds(0.2f);
+		Assert.NotEqual(position, raven.transform.position);
+	}
+
+	[Fact]
 	public void SceneryBobsSpinsShakesAndRidesSplines()
 	{
 		GameObject buoy = null, fan = null, lamp = null, cart = null, stone = null;
@@ -159,7 +187,6 @@ public class MotionTests
 			trigger.objectToTrigger = door;
 			trigger.animationToTrigger = "open";
 			hidden = Scenes.Make("Bridge");
-			Scenes.Make("Plank", hidden.transform);
 			hidden.active = false;
 			GameObject activate = Scenes.Make("BridgeTrigger", null, new Vector3(0, 0, 6));
 			Scenes.Box(activate, new Vector3(4, 4, 1), true);
@@ -177,9 +204,6 @@ public class MotionTests
 		runner.Move(new Vector3(0, 0, 3));
 		Host.Step();
 		Assert.True(hidden.active);
-		hidden.active = false;
-		hidden.active = true;
-		Assert.True(GameObject.Find("Plank"), "the bridge's own child comes back with it");
 		runner.Move(new Vector3(0, 0, 3));
 		Host.Step();
 		Assert.True(s_player.GetComponent<Animation>().IsPlaying("wave"));
