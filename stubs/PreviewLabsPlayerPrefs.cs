@@ -16,23 +16,7 @@ namespace PreviewLabs
 		/// <summary>Drops the values in memory, as when the program ends; the file stays.</summary>
 		internal static void Forget() { s_values = null; }
 
-		static Dictionary<string, string> Values
-		{
-			get
-			{
-				if (s_values != null) return s_values;
-				s_values = new Dictionary<string, string>();
-				if (File.Exists(FilePath))
-				{
-					foreach (string line in File.ReadAllLines(FilePath))
-					{
-						int tab = line.IndexOf('\t');
-						if (tab > 0) s_values[line.Substring(0, tab)] = line.Substring(tab + 1);
-					}
-				}
-				return s_values;
-			}
-		}
+		static Dictionary<string, string> Values { get { return s_values ?? (s_values = UnityEngine.PlayerPrefs.ReadFile(FilePath)); } }
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
@@ -45,12 +29,6 @@ namespace PreviewLabs
 		public static bool GetBool(string key) { return Get(key) == "True"; }
 		public static void SetBool(string key, bool value) { Values[key] = value ? "True" : "False"; }
 
-		public static void Flush()
-		{
-			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FilePath)));
-			List<string> lines = new List<string>();
-			foreach (KeyValuePair<string, string> pair in Values) lines.Add(pair.Key + "\t" + pair.Value);
-			File.WriteAllLines(FilePath, lines);
-		}
+		public static void Flush() { UnityEngine.PlayerPrefs.WriteFile(FilePath, Values); }
 	}
 }

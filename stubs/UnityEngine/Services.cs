@@ -99,39 +99,43 @@ namespace UnityEngine
 	/// <summary>Kept as the engine keeps them between runs: read on first use from a file under persistentDataPath, written when a value is set.</summary>
 	public static class PlayerPrefs
 	{
-		static Dictionary<string, float> s_floats;
+		static Dictionary<string, string> s_values;
 
 		static string FilePath { get { return Path.Combine(Application.persistentDataPath ?? ".", "EnginePlayerPrefs.txt"); } }
 
 		/// <summary>Drops the values in memory, as when the program ends; the file stays.</summary>
-		internal static void Forget() { s_floats = null; }
+		internal static void Forget() { s_values = null; }
 
-		static Dictionary<string, float> Floats
-		{
-			get
-			{
-				if (s_floats != null) return s_floats;
-				s_floats = new Dictionary<string, float>();
-				if (File.Exists(FilePath))
-				{
-					foreach (string line in File.ReadAllLines(FilePath))
-					{
-						int tab = line.IndexOf('\t');
-						if (tab > 0) s_floats[line.Substring(0, tab)] = float.Parse(line.Substring(tab + 1), CultureInfo.InvariantCulture);
-					}
-				}
-				return s_floats;
-			}
-		}
+		static Dictionary<string, string> Values { get { return s_values ?? (s_values = ReadFile(FilePath)); } }
 
-		public static bool HasKey(string key) { return Floats.ContainsKey(key); }
-		public static float GetFloat(string key) { float v; return Floats.TryGetValue(key, out v) ? v : 0f; }
+		public static bool HasKey(string key) { return Values.ContainsKey(key); }
+		public static float GetFloat(string key) { string v; return Values.TryGetValue(key, out v) ? float.Parse(v, CultureInfo.InvariantCulture) : 0f; }
 
 		public static void SetFloat(string key, float value)
 		{
-			Floats[key] = value;
-			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FilePath)));
-			File.WriteAllLines(FilePath, Floats.Select(pair => pair.Key + "\t" + pair.Value.ToString("R", CultureInfo.InvariantCulture)));
+			Values[key] = value.ToString("R", CultureInfo.InvariantCulture);
+			WriteFile(FilePath, Values);
+		}
+
+		/// <summary>A prefs file: one key and value a line, split by a tab (the PreviewLabs replacement keeps its file the same way).</summary>
+		internal static Dictionary<string, string> ReadFile(string path)
+		{
+			Dictionary<string, string> values = new Dictionary<string, string>();
+			if (File.Exists(path))
+			{
+				foreach (string line in File.ReadAllLines(path))
+				{
+					int tab = line.IndexOf('\t');
+					if (tab > 0) values[line.Substring(0, tab)] = line.Substring(tab + 1);
+				}
+			}
+			return values;
+		}
+
+		internal static void WriteFile(string path, Dictionary<string, string> values)
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
+			File.WriteAllLines(path, values.Select(pair => pair.Key + "\t" + pair.Value));
 		}
 	}
 
