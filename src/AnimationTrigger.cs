@@ -18,9 +18,9 @@ public class AnimationTrigger : MonoBehaviour {
 	void OnTriggerEnter(Collider other) {
 		if (objectToTrigger != null) {
 			if (isParentObject) {
-				// In parent mode this trigger's own children are animated; objectToTrigger only
-				// has to be non-null.
-				foreach (Transform t in transform) {
+				// In parent mode the children of objectToTrigger are animated instead of the
+				// object itself.
+				foreach (Transform t in objectToTrigger.transform) {
 					PlayAnimation(t.gameObject);
 				}
 			} else {

@@ -141,6 +141,7 @@ public class AudioManager : MonoBehaviour {
 		for (int i = 0; i < m_audioSourceMapStrings.Length; i++) {
 			if (m_audioSourceMapStrings[i] == source) {
 				RemoveStringFromAudioSourceMapStrings(i);
+				i--; // the next name has moved into this index
 			}
 		}
 	}
@@ -438,12 +439,14 @@ public class AudioManager : MonoBehaviour {
 				case Enumerations.Effector.FADE_OUT:
 					FadeOut(audio, effectorAmount, fadeToValue);
 					break;
-				// Both loop-with-fade variants run the same code, which only fades upward.
+				// LoopWithFade sets the loop flag but only fades upward, so the fade-out variant
+				// fades down through FadeOut.
 				case Enumerations.Effector.LOOP_WITH_FADE_IN:
 					LoopWithFade(audio, effectorAmount, fadeToValue, doFinishLoop);
 					break;
 				case Enumerations.Effector.LOOP_WITH_FADE_OUT:
 					LoopWithFade(audio, effectorAmount, fadeToValue, doFinishLoop);
+					FadeOut(audio, effectorAmount, fadeToValue);
 					break;
 				case Enumerations.Effector.LOOP:
 					Loop(audio, effectorAmount, doFinishLoop);

@@ -168,7 +168,7 @@ public class AudioTrigger : MonoBehaviour {
 public class TriggerExporter {
 	
 	[XmlAttribute("name")] 
-	private string m_name = string.Empty;
+	public string m_name = string.Empty;
 	
 	[SerializeField]
 	public AudioEffect[] m_audioEffects;

@@ -20,10 +20,13 @@ public class BlendAnimationTrigger : MonoBehaviour {
     }
 
     /// <summary>
-    /// The clip is blended on the entering collider's Animation, not on this object's own.
+    /// The clip is blended on the entering collider's Animation, not on this object's own, so its
+    /// layer and wrap mode are set there too.
     /// </summary>
     void OnTriggerEnter(Collider other) {
-        if (other.animation) {
+        if (other.animation && other.animation[animationName]) {
+            other.animation[animationName].layer = 2;
+            other.animation[animationName].wrapMode = WrapMode.Once;
             other.animation.Blend(animationName);
         }
     }

@@ -3,7 +3,7 @@
  * changing its colour over time. Awake builds the overlay as a child of this camera object, sizes
  * it to the orthographic view and shows the starting transparent colour. StartFade sets a target
  * and a colour change per second. Update then steps the current colour toward the target each
- * frame and snaps to it once the alpha gap is smaller than one frame's step. SetScreenOverlayColor
+ * frame and snaps to it once the colour gap is smaller than one frame's step. SetScreenOverlayColor
  * writes the colour into a one-pixel texture and into the sprite colour.
  */
 using UnityEngine;
@@ -87,13 +87,13 @@ public class CameraFade : MonoBehaviour
 	{
 		if ( IsFading() )
 		{
-			// If the screen is currently fading, check to see if Alpha values match yet and if
-			// not then change the Alpha of the current screen overlay by the delta-alpha amount.
-			if ( Mathf.Abs(m_CurrentScreenOverlayColor.a - m_TargetScreenOverlayColor.a) < Mathf.Abs(m_DeltaColor.a) * Time.deltaTime )
+			// If the screen is currently fading, check to see if the colours match yet and if
+			// not then change the current screen overlay colour by the delta-color amount.
+			if ( Vector4.Distance(m_CurrentScreenOverlayColor, m_TargetScreenOverlayColor) < Vector4.Magnitude(m_DeltaColor) * Time.deltaTime )
 			{
-				// If the current and target Alphas match (or close enough), then set the current
-				// Alpha (and the screen overlay color) to the target Alpha, which will stop the fading.
-				// Also set the delta-alpha to 0 since there is no more fading to do.
+				// If the current and target colours match (or close enough), then set the current
+				// colour (and the screen overlay color) to the target, which will stop the fading.
+				// Also set the delta-color to 0 since there is no more fading to do.
 				m_CurrentScreenOverlayColor = m_TargetScreenOverlayColor;
 				SetScreenOverlayColor( m_CurrentScreenOverlayColor );
 				m_DeltaColor = new Color( 0f, 0f, 0f, 0f );
@@ -122,10 +122,12 @@ public class CameraFade : MonoBehaviour
 
 	public void StartFade( Color newScreenOverlayColor, float fadeDuration )
 	{
-		// A zero or negative duration sets the colour at once, with no stepping.
+		// A zero or negative duration sets the colour at once, with no stepping, and ends any fade.
 		if ( fadeDuration <= 0 )
 		{
 			SetScreenOverlayColor( newScreenOverlayColor );
+			m_TargetScreenOverlayColor = newScreenOverlayColor;
+			m_DeltaColor = new Color( 0f, 0f, 0f, 0f );
 		}
 		else
 		{

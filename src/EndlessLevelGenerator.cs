@@ -61,6 +61,8 @@ public class EndlessLevelGenerator : MonoBehaviour
 				foreach (string line in lines)
 				{
 					string[] message = line.Split(',');
+					if(message.Length < 2)//A blank line, such as one after a final newline, names no segment
+						continue;
 					int difficultyRating = int.Parse(message[1]);
 					
 					if(difficultyRating < 1)
@@ -280,7 +282,7 @@ public class EndlessLevelGenerator : MonoBehaviour
 				
 				if(m_timerText)
 				{
-					m_timerText.Text = minutes.ToString () + ":" + seconds.ToString ("0");
+					m_timerText.Text = minutes.ToString () + ":" + ((int)seconds).ToString ();
 				}
 			}
 			

@@ -80,7 +80,7 @@ public class EndlessScenerySegment : MonoBehaviour {
 		while(currentSqrDistance > 2f) {
 			previousSqrDistance = currentSqrDistance;
 			
-			transform.Translate(direction.normalized * Time.deltaTime * m_moveSpeed,  Space.World);
+			transform.localPosition += direction.normalized * Time.deltaTime * m_moveSpeed;
 			
 			currentSqrDistance = (m_targetPosition - transform.localPosition).sqrMagnitude;
 			// it's actually moving away, so re-aim, because that means we've overshot the target

@@ -291,10 +291,15 @@ public class EventProxy : MonoBehaviour
 			eventProxies = new Dictionary<int, EventProxy>();
 		}
 
-		// Dictionary.Add throws if the same GameObject registers a second proxy, and entries are
-		// never removed here.
+		// Dictionary.Add throws if the same GameObject registers a second proxy; OnDestroy removes
+		// the entry.
 		eventProxies.Add(gameObject.GetInstanceID(), this);
 
+	}
+
+	public void OnDestroy()
+	{
+		eventProxies.Remove(gameObject.GetInstanceID());
 	}
 
 	public static EventProxy Find(GameObject gameObject)
@@ -327,19 +332,24 @@ public class EventProxy : MonoBehaviour
 	{
 		eventQueue.Enqueue(() =>
 		{
-			// If a handler throws, this flag stays true and CheckQueue never runs anything queued
-			// afterwards on this proxy.
+			// If a handler throws, the flag is still cleared, so later events on this proxy are
+			// delivered; the exception goes on to the caller.
 			isProcessing = true;
 
 			// The event field is captured when it is queued, so handlers added or removed after
 			// queuing but before dispatch are not seen; with no subscribers the entry is still
 			// drained.
-			if (eventHandler != null)
+			try
 			{
-				eventHandler.DynamicInvoke(args);
+				if (eventHandler != null)
+				{
+					eventHandler.DynamicInvoke(args);
+				}
 			}
-
-			isProcessing = false;
+			finally
+			{
+				isProcessing = false;
+			}
 
 			// Each finished action pulls the next one, so the whole queue drains through nested
 			// calls from the first Trigger that found it idle.

@@ -43,9 +43,9 @@ public class FPSDisplay : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		timeleft -= Time.deltaTime;
-		// Dividing timeScale by deltaTime gives zero during a time-scale pause; deltaTime of zero
-		// would divide by zero.
-		accum += Time.timeScale/Time.deltaTime;
+		// A time-scale pause makes deltaTime zero; such a frame adds zero rather than dividing by
+		// zero.
+		accum += Time.deltaTime > 0 ? Time.timeScale/Time.deltaTime : 0f;
 		++frames;
 
 		if(timeleft <= 0) {

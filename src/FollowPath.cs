@@ -77,6 +77,8 @@ public class FollowPath : MonoBehaviour {
 			} else {
 				startNode = pathParent.GetChild (0);
 			}
+		} else {
+			startNode = pathParent.GetChild (0);
 		}
 	}
 	
@@ -86,9 +88,12 @@ public class FollowPath : MonoBehaviour {
 	
 	/// <summary>
 	/// Runs on every enable, so each reactivation after a restart or death starts again from the
-	/// first child node.
+	/// first child node; a pathless object keeps the flight Awake gave it.
 	/// </summary>
 	void Activate () {
+		
+		if(!pathParent)
+			return;
 		
 		targetNode = pathParent.GetChild (0);
 		Transform InitialTargetNode = pathParent.GetChild (0);
@@ -109,7 +114,8 @@ public class FollowPath : MonoBehaviour {
 		currentAnim = startAnim;
 		PlayAnim (currentAnim);
 		
-		animation[currentAnim].normalizedTime = Random.Range (0.0f, 1.0f);
+		if(isAnimTimeRandom)
+			animation[currentAnim].normalizedTime = Random.Range (0.0f, 1.0f);
 		
 		StartCoroutine (RotateToTargetDirection());
 		StartCoroutine (AccelerateToTargetSpeed());
@@ -181,8 +187,9 @@ public class FollowPath : MonoBehaviour {
 	
 	void OnTriggerEnter (Collider other) {
 		
-		// Only the current target counts, so passing through other nodes changes nothing.
-		if(other.transform.GetInstanceID() == targetNode.GetInstanceID()) {
+		// Only the current target counts, so passing through other nodes, or any node after the
+		// path has ended, changes nothing.
+		if(targetNode && other.transform.GetInstanceID() == targetNode.GetInstanceID()) {
 			
 			CreaturePathNode node = targetNode.GetComponent <CreaturePathNode>();
 			

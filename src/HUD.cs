@@ -140,9 +140,8 @@ public class HUD : MonoBehaviour {
 			int collected = m_serialiser.GetSoulsCollectedInLevel();
 			int total = m_serialiser.GetTotalSoulsInLevel();
 			
-			// When the level has no souls, total is zero and this becomes NaN or infinity, which
-			// then falls into the 3-star branch.
-			float percentage = ((float)collected / (float)total) * 100.0f;
+			// A level with no souls to collect scores nothing rather than dividing by zero.
+			float percentage = total > 0 ? ((float)collected / (float)total) * 100.0f : 0.0f;
 			
 			// The cast happens before multiplying, so the fraction is dropped: 7 of 9 gives
 			// 77.77%, then 77, then 770 points.

@@ -272,7 +272,7 @@ public class Menu : MonoBehaviour
 	{		
 		// Once the input delay has expired, we can start playing music, so add a check to
 		// see if the music is playing. If it's not, and audio is enabled, start the music.
-		if (Time.timeSinceLevelLoad > inputDelay && m_serialiser.IsAudioEnabled ()) 
+		if (Time.timeSinceLevelLoad > inputDelay && (!m_serialiser || m_serialiser.IsAudioEnabled ())) 
 		{
 			// FadeInMenuMusic calls Play before its first yield, so isPlaying is already true on
 			// the next frame and only one fade starts; if the clip ends, it restarts with a fresh

@@ -22,8 +22,8 @@ public class MenuItemFadeIn : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The duration is m_fadeInTime divided by rate; the no-argument FadeIn passes m_fadeInTime
-	/// itself as the rate, so that fade takes one second.
+	/// The duration is m_fadeInTime divided by rate; the no-argument FadeIn passes a rate of 1, so
+	/// that fade takes m_fadeInTime.
 	/// </summary>
 	public void FadeIn(float rate)
 	{
@@ -44,7 +44,7 @@ public class MenuItemFadeIn : MonoBehaviour {
 		StartCoroutine("DoFadeIn", m_fadeInTime / rate);
 	}
 	public void FadeIn(){
-		FadeIn(m_fadeInTime);
+		FadeIn(1.0f);
 	}
 	
 	protected Color m_colour;
@@ -127,7 +127,7 @@ public class MenuItemFadeIn : MonoBehaviour {
 			m_fadeOutTime = m_fadeInTime;
 		
 		StopCoroutine("DoFadeIn");
-		StartCoroutine(DoFadeOut(m_fadeOutTime / rate));
+		StartCoroutine("DoFadeOut", m_fadeOutTime / rate);
 	}
 	
 	public void FadeOut(){

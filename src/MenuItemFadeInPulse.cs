@@ -21,6 +21,8 @@ public class MenuItemFadeInPulse : MenuItemFadeIn
     // coroutine to do the fade in
     protected override IEnumerator DoFadeIn(float time)
     {
+	     // A pulse left from an earlier fade-in is stopped, so only one runs after this one.
+	     StopCoroutine("Pulse");
 	     m_colour = m_sprite.color;
 	     float lerpInterval = (m_fadeInTo - m_colour.a) / time;
 	     while( m_colour.a < m_fadeInTo)

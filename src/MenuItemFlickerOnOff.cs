@@ -23,7 +23,7 @@ public class MenuItemFlickerOnOff : MenuItemFadeIn
 		    // Each toggle waits a random time, in seconds, between the minimum and maximum speeds.
 		    float time = Random.Range(m_minFlickerSpeed, m_maxFlickerSpeed);
 		    
-		    currentTime += Time.deltaTime;
+		    currentTime += time;
     	
     		yield return new WaitForSeconds(time);
 

@@ -41,6 +41,20 @@ public class PauseButtonVisibilityControl : MonoBehaviour
 		}
 	}
 	
+	// The player's proxy may outlive this button, so its handlers are removed here
+	void OnDestroy()
+	{
+		if (m_playerEventProxy)
+		{
+			m_playerEventProxy.OnLevelStart -= Show;
+			m_playerEventProxy.OnLevelReset -= Show;
+			m_playerEventProxy.OnLevelComplete -= Hide;
+			m_playerEventProxy.OnPause -= Hide;
+			m_playerEventProxy.OnRespawn -= Show;
+			m_playerEventProxy.OnResume -= Show;
+		}
+	}
+	
 	// Show the pause button
 	void Show()
 	{

@@ -29,6 +29,7 @@ public class SerialisationManager : MonoBehaviour
 	
 	// Keys
 	private string 		m_levelsUnlockedKey 	= "levelsUnlocked";
+	private string 		m_levelsCompleteKey 	= "levelsComplete";
 	private string		m_numberCollectedKey	= "numberSoulsCollectedInLevel";
 	private string 		m_totalLevelSoulsKey 	= "totalLevelSouls";
 	private string 		m_currentlyPlayingLevelKey = "currentlyPlaying";
@@ -101,6 +102,10 @@ public class SerialisationManager : MonoBehaviour
 		{
 			m_levelsUnlockedBS 		= (short)PlayerPrefs.GetInt(m_levelsUnlockedKey);	
 		}
+		if( PlayerPrefs.HasKey( m_levelsCompleteKey ) )
+		{
+			m_levelsCompleteBS 		= (short)PlayerPrefs.GetInt(m_levelsCompleteKey);
+		}
 		if( PlayerPrefs.HasKey( m_currentlyPlayingLevelKey ) )
 		{
 			m_currentlyPlayingLevel	= PlayerPrefs.GetInt(m_currentlyPlayingLevelKey);
@@ -127,6 +132,7 @@ public class SerialisationManager : MonoBehaviour
 							m_currentLevelsNumberCollected );
 		
 		PlayerPrefs.SetInt( m_levelsUnlockedKey, m_levelsUnlockedBS );
+		PlayerPrefs.SetInt( m_levelsCompleteKey, m_levelsCompleteBS );
 		PlayerPrefs.SetInt( m_currentlyPlayingLevelKey, m_currentlyPlayingLevel );
 		PlayerPrefs.SetInt( m_tutesShownKey, (int)m_currentTutorialState );
 		PlayerPrefs.SetBool( m_isAudioEnabledKey, m_isAudioEnabled );
@@ -275,9 +281,8 @@ public class SerialisationManager : MonoBehaviour
 	{
 		if( m_levelsCompleteBS > 0 )
 		{
-			// Unlike IsLevelUnlocked this reads bit a_level without subtracting one, while
-			// CompleteLevel sets bit level-1.
-			return BitStringUtility.GetBitShort( m_levelsCompleteBS, a_level );
+			// Level n is stored in bit n-1, as CompleteLevel sets it.
+			return BitStringUtility.GetBitShort( m_levelsCompleteBS, a_level - 1 );
 		}
 		else
 		{
@@ -381,9 +386,8 @@ public class SerialisationManager : MonoBehaviour
 	private void FinishLevel()
 	{
 		bool k_levelCompleted = false;
-		// Completion needs every soul collected; the last level never counts as complete and never
-		// unlocks a next one.
-		if( m_currentLevelsNumberCollected == m_currentLevelsSoulTotal && m_currentLevel < m_totalLevels )
+		// Completion needs every soul collected; the last level unlocks no next one.
+		if( m_currentLevelsNumberCollected == m_currentLevelsSoulTotal )
 		{
 			// We've gotten all the souls in the level
 			CompleteLevel( m_currentLevel );

@@ -35,6 +35,8 @@ public class SlideTutorial : Tutorial
         	{
         		if(state.m_isSliding == false) 
         		{
+        			// Dropped first, so each pass of the loop leaves one completion listener.
+        			RemoveCompleteCallback();
         			RegisterCompleteCallback();
         			// Earlier fades and waits are cancelled first, so a fade-out left over from
         			// the previous pass cannot run over the new fade-in.

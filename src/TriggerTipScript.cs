@@ -1,7 +1,7 @@
 /*
  * Shows three fixed control hints centred on screen once a collider on layer 20 enters this
  * trigger. The hints hide again after m_timeToStayUp, measured as the sum of Time.deltaTime taken
- * in OnGUI.
+ * in OnGUI's repaint, once a frame.
  */
 using UnityEngine;
 
@@ -28,7 +28,9 @@ public class TriggerTipScript : MonoBehaviour
 			GUI.Box(new Rect(Screen.width/2-m_width/2, Screen.height/2-m_height/2 - 50f,m_width,m_height), "Hold Left to Run");
 			GUI.Box(new Rect(Screen.width/2-m_width/2, Screen.height/2-m_height/2,m_width,m_height), "Release to Jump");
 			GUI.Box(new Rect(Screen.width/2-m_width/2, Screen.height/2-m_height/2 + 50f,m_width,m_height), "Tap Right to Phase Swap");
-			m_currentTimer += Time.deltaTime;
+			// OnGUI runs for several events a frame, so time is counted on the repaint alone.
+			if(Event.current.type == EventType.Repaint)
+				m_currentTimer += Time.deltaTime;
 			if(m_currentTimer >= m_timeToStayUp)
 			{
 				m_currentTimer = 0f;

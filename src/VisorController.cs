@@ -30,8 +30,9 @@ public class VisorController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Ignored while the visor is down, so repeated splash events do not start a second drop; the
-	/// sound is not restarted if it is still playing.
+	/// Ignored while the visor is down, and a drop under way is restarted rather than doubled, so
+	/// repeated splash events do not start a second drop; the sound is not restarted if it is still
+	/// playing.
 	/// </summary>
 	public void BringInVisor()
 	{
@@ -41,6 +42,7 @@ public class VisorController : MonoBehaviour
 			{ 
 				m_visorSound.Play();
 			}
+			StopCoroutine("VisorDown");
 			StartCoroutine("VisorDown");
 		}
 	}

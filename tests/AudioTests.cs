@@ -62,6 +62,10 @@ public class AudioTests
 		Assert.Equal(1f, m_music.volume, 3);
 
 		string path = Path.Combine(Path.GetTempPath(), "audio-level-" + System.Guid.NewGuid().ToString("N") + ".xml");
+		AudioTrigger gate = trigger.GetComponent<AudioTrigger>();
+		gate.Export("Gate", path);
+		gate.Import(path);
+		Assert.Equal("Gate", AudioTrigger.exporter.m_name);
 		m_manager.ExportLevel(path);
 		Object.Destroy(trigger);
 		Host.Step();
@@ -128,9 +132,13 @@ public class AudioTests
 		m_manager.EffectAudio(Effect("Wind", Enumerations.Effector.LOOP, 0f, 0f));
 		Assert.True(m_wind.loop);
 		Assert.True(m_wind.isPlaying);
-		m_manager.EffectAudio(Effect("Wind", Enumerations.Effector.LOOP_WITH_FADE_OUT, 0.5f, 0.6f));
+		m_manager.EffectAudio(Effect("Wind", Enumerations.Effector.LOOP_WITH_FADE_IN, 0.5f, 0.6f));
 		World.Seconds(1f);
 		Assert.Equal(0.6f, m_wind.volume, 3);
+		m_manager.EffectAudio(Effect("Wind", Enumerations.Effector.LOOP_WITH_FADE_OUT, 0.5f, 0.3f));
+		World.Seconds(1f);
+		Assert.Equal(0.3f, m_wind.volume, 3);
+		Assert.True(m_wind.loop);
 
 		m_music.volume = 0.5f;
 		m_manager.StopAllAudio(0.5f);

@@ -75,6 +75,10 @@ public class HudTests
 		Assert.Equal(1f, sprite.m_fadeOutTime);
 		World.Seconds(0.5f);
 		Assert.Equal(0.5f, sprite.GetAlpha(), 1);
+		// A fade-in stops the fade-out that is still running.
+		sprite.FadeIn();
+		World.Seconds(1.1f);
+		Assert.Equal(1f, sprite.GetAlpha());
 		sprite.FadeIn();
 		World.Seconds(0.1f);
 		sprite.Hide(true);
@@ -83,8 +87,9 @@ public class HudTests
 		Assert.True(sprite.GetComponent<PackedSprite>().IsHidden());
 
 		MenuItemFadeIn text = Item("Text", typeof(MenuItemFadeIn), true);
+		text.m_fadeInTime = 0.5f;
 		text.FadeIn();
-		World.Seconds(1.1f);
+		World.Seconds(0.6f);
 		Assert.Equal(1f, text.GetAlpha());
 		text.FadeOut();
 		World.Seconds(1.1f);
@@ -114,20 +119,25 @@ public class HudTests
 		Assert.Equal(0f, pulse.GetAlpha());
 
 		MenuItemFlickerOnOff flicker = (MenuItemFlickerOnOff)Item("Flicker", typeof(MenuItemFlickerOnOff));
-		flicker.m_flickerTime = 0.1f;
-		flicker.m_minFlickerSpeed = 0.05f;
-		flicker.m_maxFlickerSpeed = 0.1f;
-		flicker.FadeIn(1f);
-		World.Seconds(2f);
+		flicker.m_flickerTime = 0.5f;
+		flicker.m_minFlickerSpeed = 0.1f;
+		flicker.m_maxFlickerSpeed = 0.2f;
+		flicker.FadeIn(4f);
+		World.Seconds(1.4f);
 		Assert.Equal(1f, flicker.GetAlpha());
 	}
 
 	[Fact]
 	public void TheEndScreenScoresSoulsAsPointsAndStars()
 	{
-		foreach (var run in new[] { new { souls = 0, text = "You scored 0 points. That's a 1 star performance" }, new { souls = 2, text = "You scored 1000 points. That's a 3 star performance!" } })
+		foreach (var run in new[] { new { souls = 0, text = "You scored 0 points. That's a 1 star performance" }, new { souls = 2, text = "You scored 1000 points. That's a 3 star performance!" }, new { souls = -1, text = "You scored 0 points. That's a 1 star performance" } })
 		{
-			World.StartIn("Level1");
+			World.Start();
+			Application.LoadLevel("Level1");
+			Host.Step();
+			// A level with no souls to collect.
+			if (run.souls < 0) World.Object("Collectables").name = "Scenery";
+			Host.Step();
 			World.Tap();
 			if (run.souls == 2)
 			{

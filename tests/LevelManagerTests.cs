@@ -89,11 +89,25 @@ public class LevelManagerTests
 		Assert.False(World.Object("Step").GetComponent<Collider>().isTrigger);
 		Assert.True(World.Object("LeavingTrigger").GetComponent<Collider>().isTrigger);
 
+		// A fade with no duration ends a fade under way, and a fade between colours of one alpha ends.
+		CameraFade fade = World.Get<CameraFade>("UICamera");
+		fade.StartFade(Color.white, 1f);
+		World.Seconds(0.5f);
+		fade.StartFade(Color.red, 0f);
+		World.Seconds(0.5f);
+		Assert.Equal(Color.red, fade.CurrentColor);
+		Assert.False(fade.IsFading());
+		fade.StartFade(Color.white, 0.55f);
+		World.Seconds(1f);
+		Assert.Equal(Color.white, fade.CurrentColor);
+		Assert.False(fade.IsFading());
+
 		manager.QuitGame();
 		World.Seconds(2f);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.False(player);
 		Assert.False(manager);
 		Assert.Equal("Level1", LevelManager.m_startSceneName);
+
 	}
 }

@@ -120,6 +120,11 @@ public class LevelTests
 		Assert.Equal(z, World.Player.transform.position.z);
 		Assert.True(World.Shows("Swipe up to jump"));
 
+		// The prompt loops while it waits; the swipe and the jump each resume the run once, and a
+		// later jump does not.
+		World.Seconds(4f);
+		int resumes = 0;
+		World.Player.GetComponent<EventProxy>().OnResume += () => resumes++;
 		World.Swipe(0, 200);
 		Assert.False(World.State.m_isJumpTutorial);
 		Assert.True(World.State.m_isInAir);
@@ -128,6 +133,10 @@ public class LevelTests
 		Assert.True(World.Get<JumpTutorial>("JumpPrompt").alreadyPlayed);
 		World.Until(() => World.State.m_isLanded, 2f, "landing over the gap");
 		Assert.True(World.Player.transform.position.z > 21f);
+		Assert.Equal(2, resumes);
+		World.Swipe(0, 200);
+		World.Seconds(0.2f);
+		Assert.Equal(2, resumes);
 	}
 
 	[Fact]
@@ -186,6 +195,10 @@ public class LevelTests
 	public void SavedProgressSurvivesARestart()
 	{
 		StartLevel1();
+		Teleport(22f);
+		World.Until(() => World.Get<SpriteText>("SoulCounter").Text == "1", 5f, "the second soul");
+		Teleport(5f);
+		World.Until(() => World.Get<SpriteText>("SoulCounter").Text == "2", 5f, "the first soul");
 		Teleport(68.5f);
 		World.Seconds(1f);
 		World.Press("HUDPlaceHolder", "ToggleAudioPressed");
@@ -201,11 +214,12 @@ public class LevelTests
 		World.StartAtMenu(World.DataPath);
 		SerialisationManager save = World.Get<SerialisationManager>("SerialisationManager");
 		Assert.True(save.IsLevelUnlocked(2));
+		Assert.True(save.IsLevelComplete(1));
 		Assert.Equal(2, save.GetCurrentLevelProgress());
 		Assert.False(save.IsAudioEnabled());
 		World.Press("Menu", "BringInLevelSelect");
 		World.Seconds(1.2f);
-		Assert.True(World.Shows("0/2"));
+		Assert.True(World.Shows("2/2"));
 		World.Swipe(-200, 0);
 		World.Seconds(0.5f);
 		Assert.False(World.Shows("Locked"));

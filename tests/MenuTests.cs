@@ -23,6 +23,12 @@ public class MenuTests
 		AudioSource music = World.Get<Menu>("Menu").menuMusic;
 		Assert.True(music.isPlaying);
 		Assert.Equal(1f, music.volume, 3);
+
+		// A menu with no save manager plays its music all the same.
+		World.Start();
+		World.Object("SerialisationManager").SetActiveRecursively(false);
+		World.Seconds(0.5f);
+		Assert.True(World.Get<Menu>("Menu").menuMusic.isPlaying);
 	}
 
 	[Fact]

@@ -36,9 +36,16 @@ public class MotionTests
 	[Fact]
 	public void CreaturesFollowTheirPathsFlyInTheirAreaAndWakeTheGiant()
 	{
-		GameObject raven = null, second = null, bird = null, area = null, giant = null;
-		Build(() =>
+		GameObject raven = null, second = null, bird = null, area = null, giant = null, crow = null;
+		string errors = World.Output(() => Build(() =>
 		{
+			// With no path, a creature flies straight ahead.
+			crow = Scenes.Make("Crow", null, new Vector3(0, 20, 0));
+			crow.AddComponent<Rigidbody>();
+			crow.AddComponent<SphereCollider>();
+			Clips(crow, "fly");
+			crow.AddComponent<FollowPath>();
+
 			GameObject path = Scenes.Make("RavenPath");
 			GameObject first = Scenes.Make("Node1", path.transform, new Vector3(0, 0, 20));
 			second = Scenes.Make("Node2", path.transform, new Vector3(20, 0, 20));
@@ -72,7 +79,9 @@ public class MotionTests
 			GameObject wake = Scenes.Make("GiantTrigger", null, new Vector3(0, 0, 10));
 			Scenes.Box(wake, new Vector3(4, 4, 1), true);
 			wake.AddComponent<GiantTrigger>().giant = giant;
-		});
+		}));
+		Assert.DoesNotContain("Exception", errors);
+		Assert.Equal(new Vector3(0, 0, 20), crow.rigidbody.velocity);
 
 		World.Until(() => raven.GetComponent<Animation>().IsPlaying("glide"), 5f, "the raven at its first node");
 		World.Seconds(1.5f);
@@ -175,7 +184,7 @@ public class MotionTests
 	[Fact]
 	public void TriggersAnimateBlendAndActivateWhatTheyName()
 	{
-		GameObject door = null, hidden = null;
+		GameObject door = null, hidden = null, leaf = null;
 		Build(() =>
 		{
 			Clips(s_player, "wave");
@@ -186,6 +195,15 @@ public class MotionTests
 			AnimationTrigger trigger = animate.AddComponent<AnimationTrigger>();
 			trigger.objectToTrigger = door;
 			trigger.animationToTrigger = "open";
+			// In parent mode the named object's children animate.
+			GameObject gate = Scenes.Make("Gate");
+			leaf = Scenes.Make("Leaf", gate.transform);
+			Clips(leaf, "open");
+			AnimationTrigger parent = Scenes.Make("GateTrigger", null, new Vector3(0, 0, 3)).AddComponent<AnimationTrigger>();
+			Scenes.Box(parent.gameObject, new Vector3(4, 4, 1), true);
+			parent.objectToTrigger = gate;
+			parent.animationToTrigger = "open";
+			parent.isParentObject = true;
 			hidden = Scenes.Make("Bridge");
 			hidden.active = false;
 			GameObject activate = Scenes.Make("BridgeTrigger", null, new Vector3(0, 0, 6));
@@ -201,12 +219,15 @@ public class MotionTests
 		runner.Move(new Vector3(0, 0, 3));
 		Host.Step();
 		Assert.True(door.GetComponent<Animation>().IsPlaying("open"));
+		Assert.True(leaf.GetComponent<Animation>().IsPlaying("open"));
 		runner.Move(new Vector3(0, 0, 3));
 		Host.Step();
 		Assert.True(hidden.active);
 		runner.Move(new Vector3(0, 0, 3));
 		Host.Step();
 		Assert.True(s_player.GetComponent<Animation>().IsPlaying("wave"));
+		Assert.Equal(2, s_player.GetComponent<Animation>()["wave"].layer);
+		Assert.Equal(WrapMode.Once, s_player.GetComponent<Animation>()["wave"].wrapMode);
 	}
 
 	[Fact]

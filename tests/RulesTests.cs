@@ -77,6 +77,12 @@ public class RulesTests
 		proxy.TriggerCollectedSoul(4);
 		Assert.Equal(new[] { "start begins", "start ends", "jump", "slide", "soul 4" }, order);
 		Assert.Same(proxy, EventProxy.Find(proxy.gameObject));
+
+		// A handler that throws does not stop later events on the proxy.
+		proxy.OnPause += () => { throw new System.InvalidOperationException("handler failed"); };
+		Assert.ThrowsAny<System.Exception>(() => proxy.TriggerPause());
+		proxy.TriggerJump();
+		Assert.Equal("jump", order.Last());
 	}
 
 	[Fact]
@@ -134,8 +140,14 @@ public class RulesTests
 	[Fact]
 	public void TheGeneratorKeepsCornersApartAndTurnsThePathAtThem()
 	{
-		World.StartIn("EndlessRun");
+		// The segment list may end with a newline and hold a blank line.
+		World.Start();
+		Application.LoadLevel("EndlessRun");
+		Host.Step();
 		EndlessLevelGenerator generator = World.Get<EndlessLevelGenerator>("EndlessLevelGenerator");
+		generator.m_segmentTypes = new TextAsset(generator.m_segmentTypes.text + "\n\n");
+		Host.Step();
+		Assert.Same(World.Get<EndlessRunnerSegment>("LevelLanding").m_endConnection, EndlessLevelGenerator.CurrentPathEndConnection);
 		EventProxy proxy = World.Player.GetComponent<EventProxy>();
 		generator.m_minTimeBetweenCorners = 1000f;
 		for (int i = 0; i < 12; i++) proxy.TriggerLeftSegment();
@@ -162,5 +174,20 @@ public class RulesTests
 		Assert.Equal(corner is EndlessRunnerSegmentLeftCorner ? 270f : 90f, after.transform.localEulerAngles.y, 1);
 		Assert.Equal(corner.m_endConnection.position.x, after.m_startConnection.position.x, 2);
 		Assert.Equal(corner.m_endConnection.position.z, after.m_startConnection.position.z, 2);
+
+		// Scenery travels to its target in its turned segment's own space.
+		EndlessScenerySegment piece = Host.Build(() =>
+		{
+			GameObject turned = Scenes.Make("TurnedSegment");
+			turned.transform.localEulerAngles = new Vector3(0, 90, 0);
+			EndlessScenerySegment p = Scenes.Add<EndlessScenerySegment>("Scenery", turned.transform);
+			p.m_baseTargetPosition = new Vector3(6, 0, 10);
+			p.m_randomVerticalVarianceInTargetPosition = 0f;
+			return p;
+		});
+		Host.Step();
+		piece.SpawnSegment(false);
+		World.Seconds(1f);
+		Assert.Equal(new Vector3(6, 0, 10), piece.transform.localPosition);
 	}
 }

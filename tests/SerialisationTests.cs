@@ -36,8 +36,13 @@ public class SerialisationTests
 		Application.LoadLevel("Level10");
 		World.Seconds(0.1f);
 		Proxy.TriggerOnLevelStart();
+		Proxy.TriggerCollectedSoul(6);
+		Proxy.TriggerCollectedSoul(30);
 		Proxy.TriggerOnLevelComplete();
 		Assert.Equal(1, Save.GetCurrentLevelProgress());
+		Assert.True(Save.IsLevelComplete(10));
+		Assert.False(Save.IsLevelComplete(9));
+		Assert.True(Save.GetLevelsBestTime() >= 0f);
 	}
 
 	[Fact]

@@ -328,6 +328,15 @@ namespace UnityEngine
 		public Font font;
 	}
 
+	public enum EventType { Repaint }
+
+	/// <summary>The GUI event OnGUI runs for; the host calls OnGUI once a frame, as the repaint.</summary>
+	public class Event
+	{
+		public static Event current = new Event();
+		public EventType type = EventType.Repaint;
+	}
+
 	public static class GUI
 	{
 		public static GUISkin skin = new GUISkin();

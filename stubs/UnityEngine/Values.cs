@@ -150,6 +150,17 @@ namespace UnityEngine
 		public override string ToString() { return string.Format("({0:F3}, {1:F3}, {2:F3}, {3:F3})", x, y, z, w); }
 	}
 
+	public struct Vector4
+	{
+		public float x, y, z, w;
+
+		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+
+		public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
+		public static float Magnitude(Vector4 a) { return (float)Math.Sqrt(a.x * a.x + a.y * a.y + a.z * a.z + a.w * a.w); }
+		public static float Distance(Vector4 a, Vector4 b) { return Magnitude(new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w)); }
+	}
+
 	public struct Color
 	{
 		public float r, g, b, a;
