@@ -660,7 +660,7 @@ public class AudioManager : MonoBehaviour {
 		// A source that is already silent is stopped at once, except soundtracks, which keep
 		// looping muted.
 		if (source.volume <= 0) {
-			if (!IsASountrack(source)) {
+			if (!IsASoundtrack(source)) {
 				source.Stop();
 			}
 			return;
@@ -676,12 +676,12 @@ public class AudioManager : MonoBehaviour {
 		// The stop follows the fade. If another fade cancels this one, the source is still stopped
 		// once FadeTo returns.
 		yield return StartCoroutine(FadeTo(source, effectorAmount, 0));
-		if (!IsASountrack(source)){
+		if (!IsASoundtrack(source)){
 			source.Stop();
 		}
 	}
 	
-	private bool IsASountrack(AudioSource source) {
+	private bool IsASoundtrack(AudioSource source) {
 		bool isSoundtrack = false;
 		foreach (AudioSource track in m_soundtrackSource) {
 			if (track.name == source.name) {

@@ -7,8 +7,8 @@ public class Deathzone : MonoBehaviour {
         // Matches any collider whose name contains "Player" and assumes it carries an EventProxy.
         if (collider.gameObject.name.Contains("Player"))
         {
-            EventProxy m_playerEventProxy = collider.gameObject.GetComponent<EventProxy>();
-            m_playerEventProxy.TriggerOnPlayerDeath();
+            EventProxy playerEventProxy = collider.gameObject.GetComponent<EventProxy>();
+            playerEventProxy.TriggerOnPlayerDeath();
         }
     }
 

@@ -18,19 +18,19 @@ public static class Extensions {
 		Vector3 desiredpoint = spline.GetPositionOnSpline(pathPosition);
 	
 		// Go forward along the spline in a very smooth simulated way
-		float sqrDistance;
+		float distance;
 		
 		// E.g. maxSpeed 1 with samples 0.4 apart: it jumps to two samples and spends 0.8, and the
 		// next sample, 0.4 away, is more than the 0.2 left, so the loop stops; it also stops at
 		// parameter 1.
-		while((sqrDistance = (desiredpoint - currentPosition).magnitude) <= maxSpeed && pathPosition < 1.0f) {
+		while((distance = (desiredpoint - currentPosition).magnitude) <= maxSpeed && pathPosition < 1.0f) {
 			currentPosition = desiredpoint;
-			maxSpeed -= sqrDistance;
+			maxSpeed -= distance;
 			pathPosition = Mathf.Clamp01(pathPosition + 1.0f / smoothnessFactor);
 			desiredpoint = spline.GetPositionOnSpline(pathPosition);
 		}
 	
-		if(sqrDistance != 0)
+		if(distance != 0)
 			currentPosition = Vector3.MoveTowards(currentPosition, desiredpoint, maxSpeed);
 	
 		return currentPosition;

@@ -105,17 +105,17 @@ public class GUIConnectorBar : MonoBehaviour {
 			{
 				// Projects the target through the main camera to the screen, then back out through
 				// the UI camera, so both points share UI space.
-				Vector3 thisPos = Camera.mainCamera.WorldToScreenPoint(m_target.transform.position);
+				Vector3 targetScreenPosition = Camera.mainCamera.WorldToScreenPoint(m_target.transform.position);
 				
-				Vector3 targetPosition = m_uICamera.ScreenToWorldPoint(thisPos);
+				Vector3 targetPosition = m_uICamera.ScreenToWorldPoint(targetScreenPosition);
 				
 				
-				Vector3 directionToCenter = targetPosition - transform.position;
+				Vector3 directionToTarget = targetPosition - transform.position;
 				
 				// Atan2(x, y) measures from the +Y axis, while Rotate works from +X, so the angle
 				// is shifted by 90 and negated; a target straight to the right gives 90, which
 				// becomes a z rotation of 0.
-				float angle = Mathf.Atan2(directionToCenter.x, directionToCenter.y) * Mathf.Rad2Deg;
+				float angle = Mathf.Atan2(directionToTarget.x, directionToTarget.y) * Mathf.Rad2Deg;
 				
 				
 				// Rotation is reset first because Rotate is relative; without it the angle would

@@ -43,25 +43,25 @@ public class GUIRenderCameraHelper : MonoBehaviour {
 			packedSprite.RenderCamera = UICam;
 		}
 		
-		EZScreenPlacement packedSpriteScreenPlacement = obj.GetComponent<EZScreenPlacement>();
-		if(packedSpriteScreenPlacement)
+		EZScreenPlacement screenPlacement = obj.GetComponent<EZScreenPlacement>();
+		if(screenPlacement)
 		{
-			packedSpriteScreenPlacement.RenderCamera = UICam;
+			screenPlacement.RenderCamera = UICam;
 		}
 		
-		UIButton packedSpriteButton = obj.GetComponent<UIButton>();
-		if(packedSpriteButton)
+		UIButton button = obj.GetComponent<UIButton>();
+		if(button)
 		{
-			packedSpriteButton.RenderCamera = UICam;
+			button.RenderCamera = UICam;
 		}
 		
-		UIManager packedSpriteManager = obj.GetComponent<UIManager>();
-		if(packedSpriteManager)
+		UIManager uiManager = obj.GetComponent<UIManager>();
+		if(uiManager)
 		{
 			// Only the first entry of uiCameras is replaced, so that list must already hold at
 			// least one element.
-			packedSpriteManager.uiCameras[0].camera = UICam;
-			packedSpriteManager.rayCamera = UICam;
+			uiManager.uiCameras[0].camera = UICam;
+			uiManager.rayCamera = UICam;
 		}
 		
 		SpriteText spriteText = obj.GetComponent<SpriteText>();

@@ -67,10 +67,10 @@ public static class InputWrapper
 		{
 			if( Input.GetTouch(i).phase == TouchPhase.Began )
 			{
-					Vector2 temp = Input.GetTouch(i).position;
+					Vector2 touchPosition = Input.GetTouch(i).position;
 					// Stored so GetButton2Up can tell a tap from a swipe; any new touch overwrites
 					// it.
-					m_button2StartPos = new Vector3(temp.x,temp.y,0.0f);	
+					m_button2StartPos = new Vector3(touchPosition.x,touchPosition.y,0.0f);	
 					return true;
 			}	
 		}
@@ -82,8 +82,8 @@ public static class InputWrapper
 		{
 			// The distance is recomputed for every touch, so with several touches it holds the
 			// last one checked.
-			Vector2 temp = Input.GetTouch(i).position;
-			Vector3 button2Pos = new Vector3(temp.x,temp.y,0.0f);
+			Vector2 touchPosition = Input.GetTouch(i).position;
+			Vector3 button2Pos = new Vector3(touchPosition.x,touchPosition.y,0.0f);
 			m_button2MoveDistance = (button2Pos - m_button2StartPos).sqrMagnitude;
 			// The squared distance is compared, so 500 allows about 22 pixels of drift from the
 			// touch start.

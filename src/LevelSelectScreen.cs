@@ -29,9 +29,9 @@ public class LevelSelectScreen : MonoBehaviour
 	// Use this for initialization
 	IEnumerator Start () 
 	{		
-		GameObject logoMcGee = GameObject.Find("Logo");
-		if(logoMcGee){
-			m_eventProxy = logoMcGee.GetComponent<EventProxy>();
+		GameObject logo = GameObject.Find("Logo");
+		if(logo){
+			m_eventProxy = logo.GetComponent<EventProxy>();
 			if(m_eventProxy){
 				m_eventProxy.LevelButtonPressed+= ButtonPressed;
 			}
@@ -149,19 +149,19 @@ public class LevelSelectScreen : MonoBehaviour
 	
 	private void SetUpLevelStats(int index){
 		if(m_serialiser.IsLevelUnlocked(index+1)){
-			int soulStatus = m_serialiser.GetTotalSoulsInLevel(index+1);
+			int totalSouls = m_serialiser.GetTotalSoulsInLevel(index+1);
 			// A total of -1 means the level has no soul count yet, and "0/??" is shown instead.
-			if(soulStatus!=-1){
-				int number = m_serialiser.GetSoulsCollectedInLevel(index+1);
+			if(totalSouls!=-1){
+				int collectedSouls = m_serialiser.GetSoulsCollectedInLevel(index+1);
 				
-				if(number > 0){
+				if(collectedSouls > 0){
 					ShowResetButton();
 				}
 				
 				else{
 					HideResetButton();
 				}
-				m_levelCollected.Text = number.ToString() +"/" + soulStatus.ToString();
+				m_levelCollected.Text = collectedSouls.ToString() +"/" + totalSouls.ToString();
 			}
 			else{
 				m_levelCollected.Text = "0/??";

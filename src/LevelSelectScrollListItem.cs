@@ -12,9 +12,9 @@ public class LevelSelectScrollListItem : MonoBehaviour
 
 	// Use this for initialization
 	private void Start () {
-		GameObject gameObject = GameObject.Find("Logo");
-		if((bool)gameObject) {
-			m_eventProxy = (EventProxy)gameObject.GetComponent(typeof(EventProxy));
+		GameObject logo = GameObject.Find("Logo");
+		if((bool)logo) {
+			m_eventProxy = (EventProxy)logo.GetComponent(typeof(EventProxy));
 		}
 	}
 

@@ -330,8 +330,8 @@ public class Menu : MonoBehaviour
 	void Story_Pressed() 
 	{
 		GameObject.Find("TapAnywherePanel").SetActiveRecursively(false);
-		GameObject test = GameObject.Find("LevelSelect");
-		foreach (Transform child in test.transform) 
+		GameObject levelSelect = GameObject.Find("LevelSelect");
+		foreach (Transform child in levelSelect.transform) 
 		{
 			if (child.gameObject.GetComponent<EZScreenPlacement>())
 			{

@@ -385,13 +385,13 @@ public class SerialisationManager : MonoBehaviour
 	
 	private void FinishLevel()
 	{
-		bool k_levelCompleted = false;
+		bool levelCompleted = false;
 		// Completion needs every soul collected; the last level unlocks no next one.
 		if( m_currentLevelsNumberCollected == m_currentLevelsSoulTotal )
 		{
 			// We've gotten all the souls in the level
 			CompleteLevel( m_currentLevel );
-			k_levelCompleted = true;
+			levelCompleted = true;
 		}
 		if( m_currentLevel < m_totalLevels )
 		{
@@ -400,7 +400,7 @@ public class SerialisationManager : MonoBehaviour
 			
 			// A run without all souls keeps its time so the next attempt resumes it through
 			// Timer.StartLevel.
-			if( k_levelCompleted == false )
+			if( levelCompleted == false )
 			{
 				this.SaveTimeProgress();
 			}
@@ -453,26 +453,26 @@ public class SerialisationManager : MonoBehaviour
 	{
 		if( m_timer )
 		{
-			float k_currentTime = m_timer.GetTime();
+			float currentTime = m_timer.GetTime();
 			
 			// If the time previously set is slower than the current time, 
 			// then overwrite the previously set time
 			if( PlayerPrefs.HasKey( m_bestLevelTimesKey + m_currentLevel.ToString() ) )
 			{
-				if( k_currentTime < PlayerPrefs.GetFloat( m_bestLevelTimesKey + m_currentLevel.ToString() ) )
+				if( currentTime < PlayerPrefs.GetFloat( m_bestLevelTimesKey + m_currentLevel.ToString() ) )
 				{
-					PlayerPrefs.SetFloat( m_bestLevelTimesKey + m_currentLevel.ToString(), k_currentTime );
+					PlayerPrefs.SetFloat( m_bestLevelTimesKey + m_currentLevel.ToString(), currentTime );
 				}
 			}
 			else
 			{
-				PlayerPrefs.SetFloat( m_bestLevelTimesKey + m_currentLevel.ToString(), k_currentTime );
+				PlayerPrefs.SetFloat( m_bestLevelTimesKey + m_currentLevel.ToString(), currentTime );
 			}
 			
 			// Clears the saved progress since we've finished the level and are now doing speed
 			if( PlayerPrefs.HasKey( m_currentLevelTimesKey + m_currentLevel.ToString() ) )
 			{
-				m_currentLevelsLastTime = k_currentTime;
+				m_currentLevelsLastTime = currentTime;
 				// The in-progress time is zeroed once the level is complete, so later runs are
 				// timed from the start.
 				PlayerPrefs.SetFloat( m_currentLevelTimesKey + m_currentLevel.ToString(), 0.0f );

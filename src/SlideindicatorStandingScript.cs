@@ -11,9 +11,9 @@ public class SlideindicatorStandingScript : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		GameObject slideCard = GameObject.Find("HUDPlaceHolder");
-		if(slideCard)
-			m_HUD = slideCard.GetComponent<HUD>();
+		GameObject hudPlaceHolder = GameObject.Find("HUDPlaceHolder");
+		if(hudPlaceHolder)
+			m_HUD = hudPlaceHolder.GetComponent<HUD>();
 	}
 	
 	void OnTriggerEnter(Collider other)

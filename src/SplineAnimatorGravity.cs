@@ -19,8 +19,8 @@ public class SplineAnimatorGravity : MonoBehaviour
 
 		Vector3 direction = spline.GetShortestConnection(this.rigidbody.position , iterations);
 		// For a body 2 units away: 2 × 2^-3 = 0.25, so the pull is mass × gravityConstant / 4.
-		float distance = Mathf.Pow(direction.magnitude, -3f);
+		float inverseDistanceCubed = Mathf.Pow(direction.magnitude, -3f);
 
-		this.rigidbody.AddForce(direction * (distance * gravityConstant * rigidbody.mass));
+		this.rigidbody.AddForce(direction * (inverseDistanceCubed * gravityConstant * rigidbody.mass));
 	}
 }
