@@ -297,7 +297,7 @@ public class AudioManager : MonoBehaviour {
 		m_managerExporter = m_managerExporter.Import(path);
 		foreach (string name in m_managerExporter.m_audioSources) {
 			
-			GameObject ga = (GameObject)CreateAudioSource(name);
+			GameObject ga = CreateAudioSource(name);
 			if (m_audioSources == null) {
 				m_audioSources = new AudioSource[0];
 			}

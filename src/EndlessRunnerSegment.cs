@@ -60,7 +60,7 @@ public class EndlessRunnerSegment : MonoBehaviour {
 		}
 		if (!PlatformParent) {
 			PlatformParent = GameObject.Find("Platforms");
-			if(!(bool)PlatformParent)
+			if(!PlatformParent)
 				Debug.LogWarning("No Platform Parent object in the scene");
 		}
 		
@@ -97,7 +97,7 @@ public class EndlessRunnerSegment : MonoBehaviour {
 		}
 		if (!PlatformParent) {
 			PlatformParent = GameObject.Find("Platforms");
-			if(!(bool)PlatformParent)
+			if(!PlatformParent)
 				Debug.LogWarning("No Platform Parent object in the scene");
 		}
 		

@@ -13,7 +13,7 @@ public class LevelSelectScrollListItem : MonoBehaviour
 	// Use this for initialization
 	private void Start () {
 		GameObject logo = GameObject.Find("Logo");
-		if((bool)logo) {
+		if(logo) {
 			m_eventProxy = (EventProxy)logo.GetComponent(typeof(EventProxy));
 		}
 	}

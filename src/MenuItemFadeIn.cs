@@ -35,10 +35,10 @@ public class MenuItemFadeIn : MonoBehaviour {
 			m_text = GetComponent<SpriteText>();
 			
 		// Set initial colour
-		if ((m_sprite as SpriteBase) && m_sprite.IsHidden())
+		if (m_sprite && m_sprite.IsHidden())
 			m_sprite.Hide(false);
-		if ((m_text as SpriteText) && (m_text as SpriteText).IsHidden())
-			(m_text as SpriteText).Hide(false);
+		if (m_text && m_text.IsHidden())
+			m_text.Hide(false);
 		
 		StopCoroutine("DoFadeOut");
 		StartCoroutine("DoFadeIn", m_fadeInTime / rate);
@@ -52,7 +52,7 @@ public class MenuItemFadeIn : MonoBehaviour {
 	// coroutine to do the fade
 	protected virtual IEnumerator DoFadeIn(float time)
 	{
-		if ((m_sprite as SpriteBase))
+		if (m_sprite)
 		{
 			m_sprite.SetColor(new Color (1f, 1f, 1, 0));
 			m_colour = m_sprite.color;
@@ -70,7 +70,7 @@ public class MenuItemFadeIn : MonoBehaviour {
 				yield return null;
 			}
 		}
-		else if ((m_text as SpriteText))
+		else if (m_text)
 		{
 			m_text.SetColor(new Color (1f, 1f, 1, 0));
 			m_colour = m_text.color;
@@ -99,12 +99,12 @@ public class MenuItemFadeIn : MonoBehaviour {
 		// keeping the last stored RGB.
 		StopAllCoroutines();
 		m_colour.a = 0;
-		if ((m_sprite as SpriteBase))
+		if (m_sprite)
 		{
 			m_sprite.SetColor(m_colour);			
 			m_sprite.Hide(doHide);
 		}
-		else if ((m_text as SpriteText))
+		else if (m_text)
 		{
 			m_text.SetColor(m_colour);
 			m_text.Hide(doHide);
@@ -113,7 +113,7 @@ public class MenuItemFadeIn : MonoBehaviour {
   
 	public void FadeOut(float rate)
 	{
-		if ((m_sprite as SpriteBase) && m_sprite.IsHidden())
+		if (m_sprite && m_sprite.IsHidden())
 			m_sprite.Hide(false);
 		else if (m_text && m_text.IsHidden())
 			m_text.Hide(false);
@@ -136,7 +136,7 @@ public class MenuItemFadeIn : MonoBehaviour {
 	 
 	protected virtual IEnumerator DoFadeOut(float time)
 	{
-		m_colour = (m_sprite as SpriteBase) ? m_sprite.color : m_text.color;
+		m_colour = m_sprite ? m_sprite.color : m_text.color;
 		// The step is negative when fading down, so adding it lowers alpha: going from 1 to 0 over
 		// 0.5 s is -2 per second.
 		float lerpInterval = (m_fadeOutTo - m_colour.a) / time;
@@ -148,7 +148,7 @@ public class MenuItemFadeIn : MonoBehaviour {
 			if (m_colour.a < m_fadeOutTo)
 				m_colour.a = m_fadeOutTo;
 		
-			if ((m_sprite as SpriteBase))
+			if (m_sprite)
 				m_sprite.SetColor(m_colour);
 			else if (m_text)
 				m_text.SetColor(m_colour);
@@ -163,7 +163,7 @@ public class MenuItemFadeIn : MonoBehaviour {
 	
 	public float GetAlpha()
 	{
-		if ((m_sprite as SpriteBase))
+		if (m_sprite)
 			return m_sprite.Color.a;
 		else if (m_text)
 			return m_text.Color.a;
