@@ -5,19 +5,15 @@ public class BitStringUtility : MonoBehaviour
 	//--------------------------------------------------------------------------------------//
 	public static void SetBitChar( ref char bitString, int index, bool isOn )
 	{
-		int tempString = (int)bitString;
-
 		if( isOn )
 		{
-			tempString = tempString | (1 << index);
-			bitString = (char)tempString;
+			bitString = (char)(bitString | (1 << index));
 		}
 		else
 		{
 			// Clearing ANDs with the inverted mask, so all other bits keep their values; for
 			// example, clearing index 2 of 7 gives 3.
-			tempString = (int)bitString & ~(1 << index);
-			bitString = (char)tempString;
+			bitString = (char)(bitString & ~(1 << index));
 		}
 	}
 	//--------------------------------------------------------------------------------------//

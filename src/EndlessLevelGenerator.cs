@@ -75,14 +75,9 @@ public class EndlessLevelGenerator : MonoBehaviour
 					{
 						for(int i = 1, listsToAdd = difficultyRating - m_segments.Count; i <= listsToAdd; i++)//Fill the lists till we get to the list our rating is in
 						{
-							List<string> tempSegments = new List<string>();
-							m_segments.Add(tempSegments);
-							
-							List<EndlessRunnerSegment> tempAvailableSegments = new List<EndlessRunnerSegment>();
-							m_availableSegments.Add (tempAvailableSegments);
-							
-							List<EndlessRunnerSegment> tempActiveSegments = new List<EndlessRunnerSegment>();
-							m_activeSegments.Add(tempActiveSegments);
+							m_segments.Add(new List<string>());
+							m_availableSegments.Add(new List<EndlessRunnerSegment>());
+							m_activeSegments.Add(new List<EndlessRunnerSegment>());
 						}
 						
 						m_segments[difficultyRating-1].Add(message[0]);   //Append to list
@@ -178,8 +173,7 @@ public class EndlessLevelGenerator : MonoBehaviour
 				
 				if(m_activeSegments.Count < rating)
 				{
-					List<EndlessRunnerSegment> tempList = new List<EndlessRunnerSegment>();
-					m_activeSegments.Add(tempList);//Create the list
+					m_activeSegments.Add(new List<EndlessRunnerSegment>());//Create the list
 				}
 				
 				m_activeSegments[rating - 1].Add(newSegment);

@@ -50,8 +50,7 @@ public class FPSDisplay : MonoBehaviour {
 
 		if(timeleft <= 0) {
 			float fps = accum/frames;
-			string format = System.String.Format("{0:F2} FPS",fps);
-			m_text.Text = format;
+			m_text.Text = System.String.Format("{0:F2} FPS",fps);
 			// Below 10 shows red, below 30 yellow, else green.
 			if (fps < 10)
 				m_text.SetColor(Color.red);

@@ -96,14 +96,11 @@ public class FollowPath : MonoBehaviour {
 			return;
 		
 		targetNode = pathParent.GetChild (0);
-		Transform InitialTargetNode = pathParent.GetChild (0);
 		
 		savedTargetNode = targetNode;
 		savedCurrentAnim = startAnim;
 		savedTargetSpeed = startSpeed;
 		savedPosition = transform.position;
-		
-		targetNode = InitialTargetNode;
 		
 		targetSpeed = startSpeed;
 		// The speed ramp begins from the current velocity, so a creature already moving is not
@@ -221,8 +218,7 @@ public class FollowPath : MonoBehaviour {
 				animation.enabled = true;
 				
 				if(isAnimTimeRandom) {
-					float normTime = Random.Range (0.0f,1.0f);
-					animation[animName].normalizedTime = normTime;
+					animation[animName].normalizedTime = Random.Range (0.0f,1.0f);
 				} else {
 					animation[animName].normalizedTime = 0.0f;
 				}

@@ -220,9 +220,6 @@ public class LevelManager : MonoBehaviour
 	public void Reset()
 	{
 		MakePlatformsColliders();
-		
-		LevelScript levelScript = FindObjectOfType( typeof( LevelScript ) ) as LevelScript;
-		PlayerPhysics playerPhysics = player.GetComponent<PlayerPhysics>();
 	}
 	
 	private Collider[] GetPlatformColliders()

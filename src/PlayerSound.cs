@@ -45,7 +45,6 @@ public class PlayerSound : MonoBehaviour
 		// lost.
 		baseFootstepFrequency = footstepFrequency;
 		
-		AudioListener AL = (AudioListener)FindObjectOfType (typeof(AudioListener));
 		EventProxy ep = GetComponent<EventProxy>();
 		audio = GetComponent<AudioSource>();
 		m_volume = audio.volume;

@@ -40,8 +40,7 @@ public class PlayerSpline : MonoBehaviour
 			// get the new target position while smoothing the path
 			Vector3 newPos = Extensions.MoveOnPath(spline, startingPos, ref newTime, m_playerPhysics.m_currentSpeed * Time.fixedDeltaTime, smoothness);
 			// move the player to that position
-			Vector3 pos = Vector3.MoveTowards(transform.position, newPos, m_playerPhysics.m_currentSpeed * Time.fixedDeltaTime);
-			transform.position = pos;
+			transform.position = Vector3.MoveTowards(transform.position, newPos, m_playerPhysics.m_currentSpeed * Time.fixedDeltaTime);
 			// set the player orientation to that of the platform
 			transform.rotation = spline.GetOrientationOnSpline(newTime);
 
