@@ -195,7 +195,7 @@ public class HUD : MonoBehaviour {
 	protected IEnumerator LoadNextLevel() {
 		//do good bye
 		panelMgr.Dismiss();
-		transform.parent.gameObject.GetComponent<CameraFade>().StartFade(new Color(1.0f, 1.0f, 1.0f, 1.0f), 1.0f);
+		transform.parent.gameObject.GetComponent<CameraFade>().StartFade(Color.white, 1.0f);
 		yield return new WaitForSeconds(1.5f);
 		
 		// dont exceed the bounds of the levels, direct to the main menu if we have found the last

@@ -72,11 +72,11 @@ public class Menu : MonoBehaviour
 			// Check the audio serialised info and setup the UI elements
 			if (m_serialiser.IsAudioEnabled ()) 
 			{
-				m_audioToggle.SetToggleState(0);
+				m_audioToggle.SetToggleState(UIStateToggleBtn.eBtnStates.LEFT_TOGGLE);
 			} 
 			else 
 			{
-				m_audioToggle.SetToggleState(1);
+				m_audioToggle.SetToggleState(UIStateToggleBtn.eBtnStates.RIGHT_TOGGLE);
 				
 				// Turn audio off
 				AudioListener listener = (AudioListener)FindObjectOfType(typeof(AudioListener));

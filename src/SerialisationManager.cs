@@ -39,7 +39,7 @@ public class SerialisationManager : MonoBehaviour
 	private string		m_isAudioEnabledKey		= "isAudioEnabled";
 	
 	// Current States
-	private Tutorials 	m_currentTutorialState	= 0;
+	private Tutorials 	m_currentTutorialState	= Tutorials.NONE;
 	
 	private int 		m_currentlyPlayingLevel	= 1;
 	private int 		m_currentLevelsNumberCollected = 0;
